@@ -185,9 +185,9 @@ public static class Global
     /// <returns></returns>
     public static Tips_ComfirmForm GetDialog()
     {
+        GUIMgr.OpenPanelView("Tips_ComfirmForm", string.Empty);
         if (m_ComfirmDialog == null)
         {
-            GUIMgr.OpenPanelView("Tips_ComfirmForm", string.Empty);
             m_ComfirmDialog = GUIMgr.UIFormList["Tips_ComfirmForm"];
         }
 

@@ -17,7 +17,7 @@ public class NetworkManager
 #region 服务器地址
     private static NetworkManager m_Instance;
 
-    private const string serverAdd = "203.0.113.10";
+    private static readonly string serverAdd = Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "203.0.113.10";
     private const string serverPort = "9001";
     private const string httpPort = "8036";
 
@@ -74,6 +74,15 @@ public class NetworkManager
         Net.Instance.Send((int)actType, callback, param,true);
     }
 
+    /// <summary>
+    /// Decodes the protobuf pack sent base64 in the answer's field "pack"; null when there is none.
+    /// </summary>
+    public static T ReadPack<T>(ActionResult result) where T : class
+    {
+        if (result["pack"] == null) return null;
+        return Serializer.Deserialize<T>(new System.IO.MemoryStream(Convert.FromBase64String(result["pack"])));
+    }
+
     public IEnumerator ShowNetErrorDialog() {
         yield return 1;
         Global.ShowOkDialog("服务器连接错误,请确认您的网络是否通畅", "服务器错误", false, "确认", null);
@@ -121,7 +130,7 @@ public class NetworkManager
         }
         else
         {
-            Send_GetUserData(null);
+            Send_GetUserData(r => Global.DataMgr.UserData.UpdateUserDataFromServer(ReadPack<RspUserPack>(r)));
         }
     }
 

@@ -241,7 +241,7 @@ public class RUserData
             heroInUseList[i] = _InUseHeroIDList[i];
             // Saving also sends one server message per hero in the lineup, so each save causes
             // network traffic.
-            Global.NetworkMgr.Send_UpdateHeroInUse(_InUseHeroIDList[i]);
+            Global.NetworkMgr.Send_UpdateHeroInUse(_InUseHeroIDList[i], 1, null);
         }
         PlayerPrefsUtils.SetIntArray("User.InUseHeroIDList", heroInUseList);
 
@@ -1450,7 +1450,7 @@ public class RUserData
 
             if (Global.NetworkMgr.IsConnectServer())
             {
-                Global.NetworkMgr.Send_UpdateRank(_UserName, FinalScore);
+                Global.NetworkMgr.Send_UpdateRank(_UserName, FinalScore, null);
             }
         }
         // Both fight types report booms used and the multiplied gold.
@@ -1640,6 +1640,7 @@ public class RUserData
             Debug.Log(result["resultStatus"] + ":" + result["errorInfo"]);
             return;
         }
+        Global.GUIMgr.UpdateRankingForm(NetworkManager.ReadPack<GameServer.Pack.RspRankingPack>(result));
     }
     #endregion
 
@@ -1675,6 +1676,7 @@ public class RUserData
             Debug.Log(result["resultStatus"] + ":" + result["errorInfo"]);
             return;
         }
+        Global.GUIMgr.UpdateMailForm(NetworkManager.ReadPack<GameServer.Pack.RspNoticePack>(result));
     }
     #endregion
 

@@ -1,0 +1,8 @@
+/// <summary>
+/// Effect currently played by CameraEffectManager.
+/// </summary>
+public enum CameraEffectType
+{
+    NoEffect = 0,
+    ShakeEffect,
+}

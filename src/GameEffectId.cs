@@ -1,0 +1,8 @@
+/// <summary>
+/// Effect prefab ids ("E" + id in four digits) used by name.
+/// </summary>
+public enum GameEffectId
+{
+    // Firework shown on the result screens, the same as FightResultForm's 3102.
+    UIGameEnd = 3102,
+}

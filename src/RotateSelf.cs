@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Spins its object about the z axis, m_ScrollSpeed degrees a second.
+/// </summary>
+public class RotateSelf : MonoBehaviour
+{
+    public float m_ScrollSpeed = 0f;
+
+    void Update()
+    {
+        transform.Rotate(new Vector3(0f, 0f, m_ScrollSpeed * Time.deltaTime));
+    }
+}

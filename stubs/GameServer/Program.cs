@@ -1,0 +1,233 @@
+// Plain stand-in of the game server: answers every action the client sends (ActionType) at
+// http://127.0.0.1:8036/service.aspx with a JSON object of strings, keeps the one player's record,
+// the rank list and reads its notices from notices.json beside it. Packs go protobuf-encoded,
+// base64, in the field "pack".
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using GameServer.Pack;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using ProtoBuf;
+
+WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
+builder.WebHost.UseUrls("http://127.0.0.1:8036");
+WebApplication app = builder.Build();
+GameService service = new GameService(Path.Combine(AppContext.BaseDirectory, "notices.json"));
+app.MapGet("/service.aspx", (HttpRequest request) =>
+{
+    lock (service)
+    {
+        return Results.Json(service.Answer(request.Query));
+    }
+});
+app.Run();
+
+/// <summary>
+/// The server's side of each action. The client applies most changes itself once it reads
+/// resultStatus 0; the record here follows the same rules so that UserInfo hands them back.
+/// </summary>
+class GameService
+{
+    const int UserId = 1001;
+    // As the client's ConstPreference: stage ids are out level * 10 + inner level.
+    const int MaxOutSceneLevel = 5;
+    const int MaxInnerSceneLevel = 5;
+
+    readonly string m_NoticeFile;
+    RspUserPack m_User = NewUser();
+    DateTime m_RewardDay;
+    DateTime m_SurpriseDay;
+    // The client counts used booms from its last UserInfo on, and reports the running total.
+    int m_ReportedBoomUse;
+    readonly Dictionary<string, int> m_Ranks = new Dictionary<string, int>();
+
+    public GameService(string noticeFile)
+    {
+        m_NoticeFile = noticeFile;
+    }
+
+    // A new player starts as the client does without saved data (ConstPreference's INIT_ values).
+    static RspUserPack NewUser()
+    {
+        RspUserPack user = new RspUserPack { _UserId = UserId, _Gold = 999999, _Diamond = 99999, _BoomNum = 9, _CurMaxSceneLevelID = 11, _LimitGiftGetCounts = 7200 };
+        user._OwnHeroIDList.AddRange(new ushort[] { 1, 2, 3, 4 });
+        user._OwnHeroLvList.AddRange(new ushort[] { 0, 0, 0, 0 });
+        user._InUseHeroIDList.AddRange(new ushort[] { 1, 2, 3 });
+        return user;
+    }
+
+    public Dictionary<string, string> Answer(IQueryCollection query)
+    {
+        Func<string, int> arg = key => int.TryParse(query[key], out int value) ? value : 0;
+        Dictionary<string, string> answer = new Dictionary<string, string> { ["resultStatus"] = ((int)ErrorCodeType.OK).ToString() };
+        RspUserPack user = m_User;
+        int index = arg("index");
+        ushort heroId = (ushort)arg("heroId");
+        switch ((ActionType)arg("ActionId"))
+        {
+            case ActionType.UserRegister:
+            case ActionType.UserLogin:
+                answer["userId"] = UserId.ToString();
+                break;
+            case ActionType.UserInfo:
+                user._IsGetTodayReward = m_RewardDay == DateTime.Today;
+                user._IsGetTodaySurpriseReward = m_SurpriseDay == DateTime.Today;
+                m_ReportedBoomUse = 0;
+                answer["pack"] = Pack(user);
+                break;
+            case ActionType.HeroLvUp:
+                int heroIdx = user._OwnHeroIDList.IndexOf(heroId);
+                if (heroIdx >= 0 && heroIdx < user._OwnHeroLvList.Count)
+                    user._OwnHeroLvList[heroIdx]++;
+                break;
+            case ActionType.HeroPurchase:
+                if (!user._OwnHeroIDList.Contains(heroId))
+                {
+                    user._OwnHeroIDList.Add(heroId);
+                    user._OwnHeroLvList.Add(0);
+                }
+                break;
+            case ActionType.ItemPurchase:
+                // The item id travels in heroId; a second 2001 is one more boom.
+                if (!user._OwnItemIDList.Contains(heroId))
+                    user._OwnItemIDList.Add(heroId);
+                else if (heroId == 2001)
+                    user._BoomNum++;
+                answer["index"] = heroId.ToString();
+                break;
+            case ActionType.FightResult:
+                answer["fightType"] = query["fightType"];
+                answer["fightResult"] = query["fightResult"];
+                user._Gold += arg("getGold");
+                user._BoomNum = Math.Max(user._BoomNum - (arg("usedBoomNum") - m_ReportedBoomUse), 0);
+                m_ReportedBoomUse = arg("usedBoomNum");
+                user._MaxScore = Math.Max(user._MaxScore, arg("curSceneScore"));
+                // Every item but the boom is used up when a fight starts.
+                user._OwnItemIDList.RemoveAll(id => id != 2001);
+                // A passed stage opens the next one, as the client's Recv_NextSceneLevel does.
+                int stage = arg("curSceneLevelID");
+                int next = stage % 10 < MaxInnerSceneLevel ? stage + 1 : stage / 10 < MaxOutSceneLevel ? (stage / 10 + 1) * 10 + 1 : stage;
+                if (arg("fightType") == 0 && arg("fightResult") == 1)
+                    user._CurMaxSceneLevelID = Math.Max(user._CurMaxSceneLevelID, next);
+                break;
+            case ActionType.ShopPurchase:
+                // The shop type travels in userId.
+                answer["userId"] = query["userId"];
+                answer["index"] = index.ToString();
+                break;
+            case ActionType.RelivePurchase:
+                if (user._Diamond >= 8)
+                    user._Diamond -= 8;
+                break;
+            case ActionType.UpdateRank:
+                string userName = query["userName"];
+                m_Ranks[userName] = Math.Max(m_Ranks.TryGetValue(userName, out int best) ? best : 0, arg("Score"));
+                break;
+            case ActionType.GetRanking:
+                List<KeyValuePair<string, int>> ranks = m_Ranks.OrderByDescending(rank => rank.Value).ToList();
+                int myRank = ranks.FindIndex(rank => rank.Key == UserId.ToString()) + 1;
+                RspRankingPack rankPack = new RspRankingPack { MySelfRank = myRank, MySelfScore = myRank > 0 ? ranks[myRank - 1].Value : 0 };
+                rankPack.RankDataList.AddRange(Page(ranks, index, arg("PageSize")).Select(rank => new RankData { UserName = rank.Key, Score = rank.Value }));
+                answer["pack"] = Pack(rankPack);
+                break;
+            case ActionType.GetNoticeList:
+                List<NoticeData> notices = JsonSerializer.Deserialize<List<NoticeData>>(File.ReadAllText(m_NoticeFile), new JsonSerializerOptions { IncludeFields = true });
+                RspNoticePack noticePack = new RspNoticePack();
+                noticePack.NoticeDataList.AddRange(Page(notices, index, arg("PageSize")));
+                answer["pack"] = Pack(noticePack);
+                break;
+            case ActionType.UpdateGuideID:
+                user._CurNewbieGuideID = index;
+                break;
+            case ActionType.UpdateHoroInUse:
+                // index 1 puts the hero last in the line-up (at most 3, the first leaves), -1 takes it out.
+                user._InUseHeroIDList.Remove(heroId);
+                if (index == 1)
+                    user._InUseHeroIDList.Add(heroId);
+                if (user._InUseHeroIDList.Count > 3)
+                    user._InUseHeroIDList.RemoveAt(0);
+                break;
+            case ActionType.GetDailyReward:
+                // The day (1 to 7) goes back in userId; index is 1 when claimed now, -1 when already claimed today.
+                answer["userId"] = index.ToString();
+                if (m_RewardDay == DateTime.Today)
+                {
+                    answer["index"] = "-1";
+                }
+                else
+                {
+                    m_RewardDay = DateTime.Today;
+                    user._RewardIndex = index % 7;
+                    answer["index"] = "1";
+                }
+                break;
+            case ActionType.GetGiftReward:
+                // The gift id travels in index, the gold of gift 12 in itemId; the same rewards as the client's Recv_OnGiftGet.
+                answer["index"] = index.ToString();
+                switch (index)
+                {
+                    case 0:
+                        Reward(10000, 20, 5);
+                        user._GetSurpriseRewardTimes++;
+                        m_SurpriseDay = DateTime.Today;
+                        break;
+                    case 1: Reward(30000, 50, 3); break;
+                    case 2: Reward(60000, 0, 0); break;
+                    case 3: Reward(0, 350, 0); break;
+                    case 4: Reward(0, 0, 10); break;
+                    case 5: Reward(30000, 200, 10); break;
+                    case 12: Reward(arg("itemId"), 0, 0); break;
+                }
+                break;
+            case ActionType.EquipLvUp:
+            case ActionType.GetFightReward:
+            case ActionType.MakePayOrder:
+                break;
+            case ActionType.DeleteUser:
+                m_User = NewUser();
+                m_RewardDay = m_SurpriseDay = default(DateTime);
+                break;
+            case ActionType.UpdateMoney:
+                if (arg("MoneyTypeId") == 0)
+                    user._Gold = index;
+                else
+                    user._Diamond = index;
+                break;
+            case ActionType.UpdateMaxScene:
+                user._CurMaxSceneLevelID = index;
+                break;
+            default:
+                answer["resultStatus"] = "1";
+                answer["errorInfo"] = "unknown action";
+                break;
+        }
+        return answer;
+    }
+
+    // Booms are added to the shown count, which the client caps at 9.
+    void Reward(int gold, int diamond, int boom)
+    {
+        m_User._Gold += gold;
+        m_User._Diamond += diamond;
+        if (boom > 0)
+            m_User._BoomNum = Math.Min(m_User._BoomNum, 9) + boom;
+    }
+
+    static List<T> Page<T>(List<T> all, int pageIndex, int pageSize)
+    {
+        return all.Skip((pageIndex - 1) * pageSize).Take(pageSize).ToList();
+    }
+
+    static string Pack<T>(T pack)
+    {
+        using (MemoryStream stream = new MemoryStream())
+        {
+            Serializer.Serialize(stream, pack);
+            return Convert.ToBase64String(stream.ToArray());
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for NGUI's UIInput: holds the typed value.
+using UnityEngine;
+
+public class UIInput : MonoBehaviour
+{
+    public string value = "";
+}
