@@ -52,13 +52,4 @@ public class AnimEventDispatcher : MonoBehaviour
             OnShootAnimExit();
         }
     }
-
-    //PoolManager: the pooled object's last owner lets go of it
-    void OnDespawned()
-    {
-        ShootAnimEnter = null;
-        ShootAnimExit = null;
-        m_CycleTime = 0f;
-        m_IsShooting = false;
-    }
 }

@@ -169,34 +169,18 @@ public class CharacterManager
 
         m_WaveTime += Time.deltaTime;
         int waveNum = m_CurLevelData._MonsterEmitterIDs.Length;
-        while (m_IsWaveRunning && m_WaveIndex < waveNum && m_WaveTime >= m_CurLevelData._WaveTimes[m_WaveIndex] * 0.01f)
+        while (m_WaveIndex < waveNum && m_WaveTime >= m_CurLevelData._WaveTimes[m_WaveIndex] * 0.01f)
         {
             int index = m_WaveIndex;
             m_WaveIndex++;
-            GameObject groupObj = AddMonsterEmitter(m_CurLevelData._MonsterEmitterIDs[index], null);
-            if (index == waveNum - 1)
-            {
-                SetBossOfWave(groupObj);
-            }
+            // The last wave brings the stage's boss.
+            int bossID = (index == waveNum - 1) ? m_CurLevelData._BossID : 0;
+            AddMonsterEmitter(m_CurLevelData._MonsterEmitterIDs[index], null, bossID);
             OnWaveStart(index);
         }
         if (m_WaveIndex >= waveNum)
         {
             m_IsWaveRunning = false;
-        }
-    }
-
-    //最后一波: the stage's boss
-    private void SetBossOfWave(GameObject groupObj)
-    {
-        if (m_CurLevelData._BossID <= 9000) return;
-        MonsterEmitter[] emitters = groupObj.GetComponentsInChildren<MonsterEmitter>();
-        for (int i = 0; i < emitters.Length; i++)
-        {
-            if (emitters[i].m_MonsterID > 9000)
-            {
-                emitters[i].m_MonsterID = m_CurLevelData._BossID;
-            }
         }
     }
 
@@ -220,10 +204,16 @@ public class CharacterManager
 
     /// <summary>
     /// Makes the monster emitters of a group (table MonsterEmitter) under a group object, put
-    /// under parent, or in the scene when parent is null. In challenge mode each group sends
-    /// GetSceneLevelParam()-1 more monsters, bosses excepted.
+    /// under parent, or in the scene when parent is null. In challenge mode the emitters send
+    /// their monsters faster, the intervals times 2/(GetSceneLevelParam()+1), bosses excepted.
     /// </summary>
     public GameObject AddMonsterEmitter(int groupID, GameObject parent)
+    {
+        return AddMonsterEmitter(groupID, parent, 0);
+    }
+
+    //bossID above 9000 replaces the group's boss
+    private GameObject AddMonsterEmitter(int groupID, GameObject parent, int bossID)
     {
         GameObject groupObj = new GameObject("mgroup_" + groupID.ToString());
         if (parent != null)
@@ -236,7 +226,7 @@ public class CharacterManager
             m_EmitterGroupList.Add(groupObj);
         }
 
-        int addCount = m_IsNormalMode ? 0 : GetSceneLevelParam() - 1;
+        int param = m_IsNormalMode ? 1 : GetSceneLevelParam();
         ArrayList dataList = Global.DataMgr.GetMonsterEmitterGroup(groupID);
         foreach (RMonsterEmitterData data in dataList)
         {
@@ -251,9 +241,17 @@ public class CharacterManager
             emitter.m_InGroupDelayTime = data._InGroupDelayTime;
             emitter.m_InGroupIntervalTime = data._InGroupIntervalTime;
             emitter.m_OutGroupIntervalTime = data._OutGroupIntervalTime;
+            if (param > 1 && data._MonsterID <= 9000)
+            {
+                emitter.m_InGroupIntervalTime = Mathf.Max(1, data._InGroupIntervalTime * 2 / (param + 1));
+                if (data._OutGroupIntervalTime != 0)
+                {
+                    emitter.m_OutGroupIntervalTime = Mathf.Max(1, data._OutGroupIntervalTime * 2 / (param + 1));
+                }
+            }
             emitter.m_DestoryTime = data._DestoryTime;
-            emitter.m_MonsterID = data._MonsterID;
-            emitter.m_InnerCount = data._InnerCount + (data._MonsterID > 9000 ? 0 : addCount);
+            emitter.m_MonsterID = (bossID > 9000 && data._MonsterID > 9000) ? bossID : data._MonsterID;
+            emitter.m_InnerCount = data._InnerCount;
             emitter.m_TargetPoint = new Vector2(data._TargetPosX, data._TargetPosY);
             emitter.m_IntoSpeed = data._IntoSpeed;
             emitter.m_MoveBackOpenX = data._MoveBackOpenX;
@@ -286,8 +284,9 @@ public class CharacterManager
         if (hero != null)
         {
             hero.MoveEnable = false;
+            Global.MainPlayerMgr.HeroEmitterSwitch(false);
+            Global.MainPlayerMgr.OpenSuperCollider(true, 5f);
         }
-        Global.MainPlayerMgr.OpenSuperCollider(true, 5f);
         Character mainPlayer = Global.MainPlayerMgr.MainPlayer;
         Vector3 pos = mainPlayer.DisplayObject.transform.localPosition;
         mainPlayer.MoveTo(new Point(pos.x, ConstPreference.GAME_SCREEN_HEIGHT), 800f);

@@ -37,12 +37,4 @@ public class EventDispatcher : MonoBehaviour
             MoveComplete();
         }
     }
-
-    //PoolManager: the pooled object's last owner lets go of it
-    void OnDespawned()
-    {
-        TriggerEnter = null;
-        TriggerExit = null;
-        MoveComplete = null;
-    }
 }

@@ -23,7 +23,10 @@ public class GameFixture : IDisposable
 
     public GameFixture()
     {
-        Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
+        if (Environment.GetEnvironmentVariable("GAME_SERVER_HOST") == null)
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
+        }
         File.Delete("PlayerPrefs.prefs");
         StartServer();
         Player.BuildStartScene();
@@ -56,7 +59,7 @@ public class GameFixture : IDisposable
     {
         try
         {
-            using (TcpClient client = new TcpClient("127.0.0.1", 8036)) { return true; }
+            using (TcpClient client = new TcpClient(Environment.GetEnvironmentVariable("GAME_SERVER_HOST"), 8036)) { return true; }
         }
         catch (SocketException)
         {

@@ -14,7 +14,8 @@ using Microsoft.AspNetCore.Http;
 using ProtoBuf;
 
 WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
-builder.WebHost.UseUrls("http://127.0.0.1:8036");
+// Listens where the game looks for it: GAME_SERVER_HOST, else 127.0.0.1.
+builder.WebHost.UseUrls("http://" + (Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "127.0.0.1") + ":8036");
 WebApplication app = builder.Build();
 GameService service = new GameService(Path.Combine(AppContext.BaseDirectory, "notices.json"));
 app.MapGet("/service.aspx", (HttpRequest request) =>

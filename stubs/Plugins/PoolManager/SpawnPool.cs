@@ -1,5 +1,6 @@
 // Stands in for PathologicalGames.SpawnPool: reuses despawned copies of a prefab, or instantiates new ones under the pool.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace PathologicalGames
@@ -28,6 +29,8 @@ namespace PathologicalGames
             else
             {
                 inst = (Transform)Object.Instantiate(prefab);
+                // Numbered per prefab, as PoolManager names its instances: "Name(Clone)001".
+                inst.name += (m_PrefabOf.Count(p => p.Value == prefab) + 1).ToString("000");
                 inst.position = Vector3.zero;
                 inst.rotation = Quaternion.identity;
                 m_PrefabOf[inst] = prefab;
