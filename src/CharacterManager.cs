@@ -162,10 +162,12 @@ public class CharacterManager
 
     /// <summary>
     /// Each Gaming frame: brings the waves whose time has come. The last wave brings the boss.
+    /// The wave time waits while the fight loads (the main player cannot move yet) and while
+    /// a plot dialog is open.
     /// </summary>
     public void Update()
     {
-        if (!m_IsWaveRunning || m_IsPlotLock) return;
+        if (!m_IsWaveRunning || m_IsPlotLock || !Global.MainPlayerMgr.IsOpenMove) return;
 
         m_WaveTime += Time.deltaTime;
         int waveNum = m_CurLevelData._MonsterEmitterIDs.Length;

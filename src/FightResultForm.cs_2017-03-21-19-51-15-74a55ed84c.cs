@@ -114,7 +114,7 @@ public class FightResultForm : MonoBehaviour {
 	{
 		if (m_IsWin)
 		{
-            btn_returnselect.isEnabled = false;
+            btn_returnselect.isEnabled = curUserData.CurLevelAssess <= 0;
             // The return button stays disabled until every earned star has finished scaling in.
             StartCoroutine("UpdateStarShow", curUserData.CurLevelAssess);
             //等待星星bling bling 

@@ -418,6 +418,7 @@ public class Main : MonoBehaviour
             Time.timeScale = 0;
             break;
         case GameState.GameOver:
+            Global.CurState = GameState.GamePause;
             if (Global.CharacterMgr.CurSceneReliveTime <= 0)
             {
                 Global.GUIMgr.OpenResultForm();
@@ -426,7 +427,6 @@ public class Main : MonoBehaviour
             {
                 Global.GUIMgr.OpenPanelView("Tips_ReliveForm", string.Empty);
             }
-            Global.CurState = GameState.GamePause;
             CancelInvoke();
             break;
         case GameState.GameRestart:

@@ -101,7 +101,7 @@ public class MainPlayerManager
 
         if (Global.CharacterMgr.IsNormalMode)
         {
-            if (Global.DataMgr.SettingData.IsPlotClose == 1)
+            if (Global.DataMgr.SettingData.IsPlotClose == 1 || Global.DataMgr.UserData.CurSceneLevel._State == RSceneLevelData.STATE.Load)
                 OnPlotOver();
             else
                 Global.PlotMgr.OnPlotOver += new PlotManager.PlotEvent(OnPlotOver);

@@ -1020,9 +1020,7 @@ public class RUserData
         else
         {
             int idx = GetHeroIdx(m_curHero._ID);
-            // Blocks the upgrade one level early: a hero at MAX_HERO_POWERLV - 1 is reported as
-            // already at the maximum.
-            if ((_OwnHeroLvList[idx] + 1) >= ConstPreference.MAX_HERO_POWERLV)
+            if (_OwnHeroLvList[idx] >= ConstPreference.MAX_HERO_POWERLV)
             {
                 Global.ShowOkDialog("无法升级，已达到最大等级", "确认", false, "确认");
                 return;
@@ -1564,8 +1562,8 @@ public class RUserData
         // Each star needs 0.1 more than the previous one. With a base of 0.6, 0.6 gives 1 star,
         // 0.7 gives 2 and 0.8 gives 3.
         assess = (percent >= ConstPreference.Star_AssessLevel) ? 1 : assess;
-        assess = (percent >= ConstPreference.Star_AssessLevel + 0.1f) ? 2 : assess;
-        assess = (percent >= ConstPreference.Star_AssessLevel + 0.2f) ? 3 : assess;
+        assess = ((decimal)percent >= (decimal)ConstPreference.Star_AssessLevel + 0.1m) ? 2 : assess;
+        assess = ((decimal)percent >= (decimal)ConstPreference.Star_AssessLevel + 0.2m) ? 3 : assess;
         return assess;
     }
     #endregion

@@ -228,6 +228,11 @@ public class SelectItemForm : MonoBehaviour {
     /// </summary>
     public void UpdateCurGetState()
     {
+        // A bought item disables its buy button at once (m_ItemList is null before the first Start).
+        for (int i = 0; m_ItemList != null && i < m_ItemList.Count; i++)
+        {
+            UpdateBtnState(i + 1, ((RItemData)m_ItemList[i])._ID);
+        }
         List<ushort> list = Global.DataMgr.UserData._OwnItemIDList;
         if (list == null || ((list.Count == 1) && (list[0] == 2001)))
         {

@@ -307,13 +307,15 @@ public class SpriteObject
     }
 
     /// <summary>
-    /// Marks the object dead and destroys its display object.
+    /// Marks the object dead and destroys its display object, hidden at once so that its
+    /// scripts stop before the end of the frame.
     /// </summary>
     public virtual void DestoryObject()
     {
         m_IsLive = false;
         if (m_DisplayObject != null)
         {
+            m_DisplayObject.SetActive(false);
             Object.Destroy(m_DisplayObject);
             m_DisplayObject = null;
             m_Trans = null;

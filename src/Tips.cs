@@ -446,7 +446,7 @@ public class Tips_DailyRewardForm : MonoBehaviour
 
     public void OnCloseFinished()
     {
-        Global.GUIMgr.ClosePanelView("Tips_DailyRewrdForm");
+        Global.GUIMgr.ClosePanelView("Tips_DailyRewardForm");
     }
 }
 

@@ -1,6 +1,6 @@
 // Plain stand-in of the game server: answers every action the client sends (ActionType) at
 // http://127.0.0.1:8036/service.aspx with a JSON object of strings, keeps the one player's record,
-// the rank list and reads its notices from notices.json beside it. Packs go protobuf-encoded,
+// the rank list and reads its notices from notices.json and the daily rewards from the game's Reward.txt beside it. Packs go protobuf-encoded,
 // base64, in the field "pack".
 using System;
 using System.Collections.Generic;
@@ -17,7 +17,7 @@ WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
 // Listens where the game looks for it: GAME_SERVER_HOST, else 127.0.0.1.
 builder.WebHost.UseUrls("http://" + (Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "127.0.0.1") + ":8036");
 WebApplication app = builder.Build();
-GameService service = new GameService(Path.Combine(AppContext.BaseDirectory, "notices.json"));
+GameService service = new GameService(Path.Combine(AppContext.BaseDirectory, "notices.json"), Path.Combine(AppContext.BaseDirectory, "Reward.txt"));
 app.MapGet("/service.aspx", (HttpRequest request) =>
 {
     lock (service)
@@ -37,8 +37,15 @@ class GameService
     // As the client's ConstPreference: stage ids are out level * 10 + inner level.
     const int MaxOutSceneLevel = 5;
     const int MaxInnerSceneLevel = 5;
+    // As the client's ConstPreference: the shop's gold page (diamonds paid, gold got), diamond page and free page.
+    static readonly int[] ShopCostDiamonds = { 10, 30, 60, 120, 250, 500 };
+    static readonly int[] ShopGetGolds = { 10000, 32000, 66000, 140000, 300000, 650000 };
+    static readonly int[] ShopGetDiamonds = { 10, 65, 135, 350, 820, 1600 };
+    static readonly int[] ShopGetFreeDiamonds = { 5, 10, 20 };
 
     readonly string m_NoticeFile;
+    // The daily login rewards (Type 1 rows of the game's reward table), day 1 first.
+    readonly List<Dictionary<string, int>> m_DailyRewards;
     RspUserPack m_User = NewUser();
     DateTime m_RewardDay;
     DateTime m_SurpriseDay;
@@ -46,9 +53,14 @@ class GameService
     int m_ReportedBoomUse;
     readonly Dictionary<string, int> m_Ranks = new Dictionary<string, int>();
 
-    public GameService(string noticeFile)
+    public GameService(string noticeFile, string rewardFile)
     {
         m_NoticeFile = noticeFile;
+        string[] lines = File.ReadAllLines(rewardFile);
+        string[] names = lines[0].Split('\t');
+        m_DailyRewards = lines.Skip(1).Where(line => line.Length > 0)
+            .Select(line => names.Zip(line.Split('\t'), (name, cell) => (name, cell)).ToDictionary(p => p.name, p => int.Parse(p.cell)))
+            .Where(row => row["Type"] == 1).ToList();
     }
 
     // A new player starts as the client does without saved data (ConstPreference's INIT_ values).
@@ -119,6 +131,14 @@ class GameService
                 // The shop type travels in userId.
                 answer["userId"] = query["userId"];
                 answer["index"] = index.ToString();
+                // As the client's Recv_OnShopPerchase: type 1 buys gold with diamonds, type 3 gives free diamonds.
+                if (arg("userId") == 1 && index >= 0 && index < ShopCostDiamonds.Length && user._Diamond >= ShopCostDiamonds[index])
+                {
+                    user._Diamond -= ShopCostDiamonds[index];
+                    user._Gold += ShopGetGolds[index];
+                }
+                else if (arg("userId") == 3 && index >= 0 && index < ShopGetFreeDiamonds.Length)
+                    user._Diamond += ShopGetFreeDiamonds[index];
                 break;
             case ActionType.RelivePurchase:
                 if (user._Diamond >= 8)
@@ -164,6 +184,8 @@ class GameService
                     m_RewardDay = DateTime.Today;
                     user._RewardIndex = index % 7;
                     answer["index"] = "1";
+                    if (index >= 1 && index <= m_DailyRewards.Count)
+                        DailyReward(m_DailyRewards[index - 1]);
                 }
                 break;
             case ActionType.GetGiftReward:
@@ -181,6 +203,7 @@ class GameService
                     case 3: Reward(0, 350, 0); break;
                     case 4: Reward(0, 0, 10); break;
                     case 5: Reward(30000, 200, 10); break;
+                    case >= 6 and <= 11: Reward(0, ShopGetDiamonds[index - 6], 0); break;
                     case 12: Reward(arg("itemId"), 0, 0); break;
                 }
                 break;
@@ -216,6 +239,22 @@ class GameService
         m_User._Diamond += diamond;
         if (boom > 0)
             m_User._BoomNum = Math.Min(m_User._BoomNum, 9) + boom;
+    }
+
+    // One kind of the day's reward, in the client's order: gold, diamonds, item, hero.
+    void DailyReward(Dictionary<string, int> row)
+    {
+        if (row["GoldNum"] > 0)
+            m_User._Gold += row["GoldNum"];
+        else if (row["DiamondNum"] > 0)
+            m_User._Diamond += row["DiamondNum"];
+        else if (row["ItemID"] > 0)
+            m_User._OwnItemIDList.Add((ushort)row["ItemID"]);
+        else if (row["HeroID"] > 0 && !m_User._OwnHeroIDList.Contains((ushort)row["HeroID"]))
+        {
+            m_User._OwnHeroIDList.Add((ushort)row["HeroID"]);
+            m_User._OwnHeroLvList.Add(0);
+        }
     }
 
     static List<T> Page<T>(List<T> all, int pageIndex, int pageSize)

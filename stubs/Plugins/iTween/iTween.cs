@@ -73,7 +73,7 @@ public class iTween : MonoBehaviour
         }
         if (!isRunning) return;
         if (m_Time > 0f) m_Percent += (m_Reverse ? -1f : 1f) * Time.deltaTime / m_Time;
-        if (m_Time > 0f && m_Percent > 0f && m_Percent < 1f) Apply();
+        if (m_Time > 0f && (m_Reverse ? m_Percent > 0f : m_Percent < 1f)) Apply();
         else TweenComplete();
     }
 
