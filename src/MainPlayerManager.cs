@@ -101,7 +101,7 @@ public class MainPlayerManager
 
         if (Global.CharacterMgr.IsNormalMode)
         {
-            if (Global.DataMgr.SettingData.IsPlotClose == 1 || Global.DataMgr.UserData.CurSceneLevel._State == RSceneLevelData.STATE.Load)
+            if (Global.DataMgr.SettingData.IsPlotClose == 1)
                 OnPlotOver();
             else
                 Global.PlotMgr.OnPlotOver += new PlotManager.PlotEvent(OnPlotOver);
@@ -127,7 +127,6 @@ public class MainPlayerManager
             m_HeroList.Clear();
         if (m_PetList != null)
             m_PetList.Clear();
-        Global.DataMgr.UserData.IsNewRecord = false;
         Global.LayerMgr.GetLayer(LayerType.CHARACTER_LAYER).RemoveAll();
     }
 

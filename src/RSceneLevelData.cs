@@ -12,7 +12,7 @@ public class RSceneLevelData
     {
         public const int Lock = 0;   //未开启
         public const int Open = 1;   //开启
-        public const int Load = 2;   //已通过, its plot is not shown again
+        public const int Load = 3;   //loading; no stage is saved in it (2 is passed), so a fight's plot always plays
     }
 
     public int _ID;                  //chapter * 10 + stage
