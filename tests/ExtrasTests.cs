@@ -18,11 +18,8 @@ public class ExtrasTests : GameTests
     {
     }
 
-    static RUserData User => Global.DataMgr.UserData;
     static FightForm Fight => Script<FightForm>("FightForm");
     static Hero CurHero => Global.MainPlayerMgr.CurHero;
-    static bool Shown(string formName) => Form(formName) != null && Form(formName).activeSelf;
-
     static bool WaitFor(Func<bool> done, float seconds)
     {
         for (int i = 0; i < seconds * 60 && !done(); i++)

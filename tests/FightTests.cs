@@ -14,17 +14,6 @@ public class FightTests : GameTests
     {
     }
 
-    static RUserData User
-    {
-        get { return Global.DataMgr.UserData; }
-    }
-
-    static bool Shown(string formName)
-    {
-        GameObject form = Form(formName);
-        return form != null && form.activeSelf;
-    }
-
     static bool WaitFor(Func<bool> done, float seconds)
     {
         for (int i = 0; i < seconds * 60 && !done(); i++)

@@ -14,6 +14,17 @@ public abstract class GameTests
         m_Game = game;
     }
 
+    protected static RUserData User
+    {
+        get { return Global.DataMgr.UserData; }
+    }
+
+    protected static bool Shown(string formName)
+    {
+        GameObject form = Form(formName);
+        return form != null && form.activeSelf;
+    }
+
     protected static GameObject Form(string name)
     {
         return Global.GUIMgr.UIFormList.ContainsKey(name) ? Global.GUIMgr.UIFormList[name].DisplayObject : null;

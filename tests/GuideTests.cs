@@ -14,11 +14,6 @@ public class GuideTests : GameTests
     {
     }
 
-    static RUserData User
-    {
-        get { return Global.DataMgr.UserData; }
-    }
-
     static Transform Find(string formName, string name)
     {
         return Form(formName).GetComponentsInChildren<Transform>().First(t => t.name == name);

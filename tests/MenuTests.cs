@@ -11,11 +11,6 @@ public class MenuTests : GameTests
     {
     }
 
-    static RUserData User
-    {
-        get { return Global.DataMgr.UserData; }
-    }
-
     /// <summary>Opens a menu form afresh (its OnEnable runs) with the newbie guide out of the way.</summary>
     static void Open(string formName)
     {

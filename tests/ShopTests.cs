@@ -15,11 +15,6 @@ public class ShopTests : GameTests
     {
     }
 
-    static RUserData User
-    {
-        get { return Global.DataMgr.UserData; }
-    }
-
     /// <summary>Main menu with no pop-up, and no pay screen's pause left behind.</summary>
     static void ToMainMenu()
     {
