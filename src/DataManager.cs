@@ -27,7 +27,6 @@ public class DataManager
     private List<RMonsterEmitterData> m_MonsterEmitterList = new List<RMonsterEmitterData>();
     private List<RDropData> m_DropList = new List<RDropData>();
     private ArrayList m_SceneLevelDataList = new ArrayList();
-    private List<RGuideData> m_GuideDataList = new List<RGuideData>();
     private List<RPlotData> m_PlotList = new List<RPlotData>();
     private List<RRewardData> m_RewardList = new List<RRewardData>();
 
@@ -62,7 +61,6 @@ public class DataManager
         m_MonsterEmitterList = LoadTable<RMonsterEmitterData>("MonsterEmitter");
         m_DropList = LoadTable<RDropData>("Drop");
         m_SceneLevelDataList = new ArrayList(LoadTable<RSceneLevelData>("SceneLevel"));
-        m_GuideDataList = LoadTable<RGuideData>("Guide");
         m_PlotList = LoadTable<RPlotData>("Plot");
         m_RewardList = LoadTable<RRewardData>("Reward");
 
@@ -381,9 +379,5 @@ public class DataManager
         return list;
     }
 
-    public List<RGuideData> GuideDataList
-    {
-        get { return m_GuideDataList; }
-    }
     #endregion
 }

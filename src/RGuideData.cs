@@ -1,9 +1,6 @@
 /// <summary>
-/// A row of the newbie guide table (Data/Guide): one GuideState step.
+/// A step of the newbie guide, as the guide's lists hold it.
 /// </summary>
 public class RGuideData
 {
-    public int _ID;
-    public string _Name;
-    public string _Content;
 }

@@ -1563,7 +1563,7 @@ public class RUserData
         // 0.7 gives 2 and 0.8 gives 3.
         assess = (percent >= ConstPreference.Star_AssessLevel) ? 1 : assess;
         assess = ((decimal)percent >= (decimal)ConstPreference.Star_AssessLevel + 0.1m) ? 2 : assess;
-        assess = ((decimal)percent >= (decimal)ConstPreference.Star_AssessLevel + 0.2m) ? 3 : assess;
+        assess = (percent >= ConstPreference.Star_AssessLevel + 0.2f) ? 3 : assess;
         return assess;
     }
     #endregion

@@ -20,15 +20,6 @@ public class ExtrasTests : GameTests
 
     static FightForm Fight => Script<FightForm>("FightForm");
     static Hero CurHero => Global.MainPlayerMgr.CurHero;
-    static bool WaitFor(Func<bool> done, float seconds)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++)
-        {
-            Host.Step();
-        }
-        return done();
-    }
-
     static List<T> InLayer<T>(LayerType layer) where T : SpriteObject =>
         Global.LayerMgr.GetLayer(layer).ObjectList.OfType<T>().Where(o => o.IsLive).ToList();
 
@@ -38,57 +29,6 @@ public class ExtrasTests : GameTests
         Global.LayerMgr.GetLayer(LayerType.NPC_LAYER).Add(ref monster);
         monster.SetLocalPoint(new Point(x, y));
         return monster;
-    }
-
-    /// <summary>Starts a normal fight (the furthest stage unless given), the guide past its end.</summary>
-    static void StartFight(int boom = 9, int stage = 0)
-    {
-        CloseTips();
-        User.CurNewbieGuideID = ConstPreference.MAX_NEWBIEGUIDE_ID + 1;
-        User.BoomNum = boom;
-        Global.CharacterMgr.IsNormalMode = true;
-        Global.CharacterMgr.OnRestart();
-        User.ChangeCurSelectSceneLevel(stage > 0 ? stage : User.CurMaxSceneLevelID);
-        Main.Instance.EnterFightGame();
-        Assert.True(WaitFor(() => !Shown("Tips_LoadingForm"), 3));
-    }
-
-    /// <summary>Passes the plot if one shows, waits for the fly-in and closes the gift pop-up.</summary>
-    static void FlyIn()
-    {
-        if (Shown("Tips_PlotDialogForm"))
-        {
-            Click("Tips_PlotDialogForm(Clone)/btn_pass");
-        }
-        Assert.True(WaitFor(() => CurHero.MoveEnable
-            && Mathf.Abs(Global.MainPlayerMgr.CurMainPlayerObj.transform.localPosition.y + 300f) < 0.01f, 6));
-        Host.Step();
-        if (Shown("Tips_SurpriseForm"))
-        {
-            Click("Tips_SurpriseForm(Clone)/btn_close");
-            WaitFor(() => Global.CurState == GameState.Gaming, 2);
-        }
-        Assert.Equal(GameState.Gaming, Global.CurState);
-    }
-
-    static void LeaveFight()
-    {
-        CloseTips();
-        Global.CharacterMgr.IsNormalMode = true;
-        Global.GUIMgr.OpenPanelView("MainForm");
-        Global.CurState = GameState.GameRestart;
-        Host.Step();
-        Global.CurState = GameState.GameClearData;
-        Host.Step();
-    }
-
-    static void AllHeroesFall()
-    {
-        for (int i = 0; i < 3; i++)
-        {
-            CurHero.HP = 0;
-        }
-        Host.Step();
     }
 
     [Fact]

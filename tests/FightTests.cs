@@ -14,15 +14,6 @@ public class FightTests : GameTests
     {
     }
 
-    static bool WaitFor(Func<bool> done, float seconds)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++)
-        {
-            Host.Step();
-        }
-        return done();
-    }
-
     static List<Monster> Monsters()
     {
         return Global.LayerMgr.GetLayer(LayerType.NPC_LAYER).ObjectList.OfType<Monster>().Where(m => m.IsLive).ToList();
@@ -33,44 +24,12 @@ public class FightTests : GameTests
         return User.GetSceneLevelListByBigId(id / 10).First(s => s._ID == id);
     }
 
-    /// <summary>
-    /// Enters the furthest open stage with the guide out of the way, skips its plot, waits for the
-    /// fly-in and closes the gift pop-up that may follow. Returns the stage id.
-    /// </summary>
+    /// <summary>Enters the furthest open stage, flies in and returns the stage id.</summary>
     static int EnterFight()
     {
-        CloseTips();
-        User.CurNewbieGuideID = ConstPreference.MAX_NEWBIEGUIDE_ID + 1;
-        User.BoomNum = 9;
-        Global.CharacterMgr.IsNormalMode = true;
-        Global.CharacterMgr.OnRestart();
-        User.ChangeCurSelectSceneLevel(User.CurMaxSceneLevelID);
-        Main.Instance.EnterFightGame();
-        Assert.True(WaitFor(() => !Shown("Tips_LoadingForm"), 3));
-        if (Shown("Tips_PlotDialogForm"))
-        {
-            Click("Tips_PlotDialogForm(Clone)/btn_pass");
-        }
-        Assert.True(WaitFor(() => Global.MainPlayerMgr.CurHero.MoveEnable
-            && Mathf.Abs(Global.MainPlayerMgr.CurMainPlayerObj.transform.localPosition.y + 300f) < 0.01f, 5));
-        Host.Step();
-        if (Shown("Tips_SurpriseForm"))
-        {
-            Click("Tips_SurpriseForm(Clone)/btn_close");
-            WaitFor(() => Global.CurState == GameState.Gaming, 2);
-        }
-        Assert.Equal(GameState.Gaming, Global.CurState);
+        StartFight();
+        FlyIn();
         return User.CurSceneLevelID;
-    }
-
-    static void LeaveFight()
-    {
-        CloseTips();
-        Global.GUIMgr.OpenPanelView("MainForm");
-        Global.CurState = GameState.GameRestart;
-        Host.Step();
-        Global.CurState = GameState.GameClearData;
-        Host.Step();
     }
 
     [Fact]
@@ -156,15 +115,6 @@ public class FightTests : GameTests
         {
             LeaveFight();
         }
-    }
-
-    static void AllHeroesFall()
-    {
-        for (int i = 0; i < 3; i++)
-        {
-            Global.MainPlayerMgr.CurHero.HP = 0;
-        }
-        Host.Step();
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -53,5 +54,65 @@ public abstract class GameTests
         {
             Global.GUIMgr.ClosePanelView(name);
         }
+    }
+
+    protected static bool WaitFor(Func<bool> done, float seconds)
+    {
+        for (int i = 0; i < seconds * 60 && !done(); i++)
+        {
+            Host.Step();
+        }
+        return done();
+    }
+
+    /// <summary>Starts a normal fight (the furthest stage unless given), the guide past its end.</summary>
+    protected static void StartFight(int boom = 9, int stage = 0)
+    {
+        CloseTips();
+        User.CurNewbieGuideID = ConstPreference.MAX_NEWBIEGUIDE_ID + 1;
+        User.BoomNum = boom;
+        Global.CharacterMgr.IsNormalMode = true;
+        Global.CharacterMgr.OnRestart();
+        User.ChangeCurSelectSceneLevel(stage > 0 ? stage : User.CurMaxSceneLevelID);
+        Main.Instance.EnterFightGame();
+        Assert.True(WaitFor(() => !Shown("Tips_LoadingForm"), 3));
+    }
+
+    /// <summary>Passes the plot if one shows, waits for the fly-in and closes the gift pop-up.</summary>
+    protected static void FlyIn()
+    {
+        if (Shown("Tips_PlotDialogForm"))
+        {
+            Click("Tips_PlotDialogForm(Clone)/btn_pass");
+        }
+        Assert.True(WaitFor(() => Global.MainPlayerMgr.CurHero.MoveEnable
+            && Mathf.Abs(Global.MainPlayerMgr.CurMainPlayerObj.transform.localPosition.y + 300f) < 0.01f, 6));
+        Host.Step();
+        if (Shown("Tips_SurpriseForm"))
+        {
+            Click("Tips_SurpriseForm(Clone)/btn_close");
+            WaitFor(() => Global.CurState == GameState.Gaming, 2);
+        }
+        Assert.Equal(GameState.Gaming, Global.CurState);
+    }
+
+    protected static void LeaveFight()
+    {
+        CloseTips();
+        Global.CharacterMgr.IsNormalMode = true;
+        Global.GUIMgr.OpenPanelView("MainForm");
+        Global.CurState = GameState.GameRestart;
+        Host.Step();
+        Global.CurState = GameState.GameClearData;
+        Host.Step();
+    }
+
+    protected static void AllHeroesFall()
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            Global.MainPlayerMgr.CurHero.HP = 0;
+        }
+        Host.Step();
     }
 }

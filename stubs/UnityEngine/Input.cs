@@ -18,12 +18,11 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> s_Last = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Last = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>();
 
         internal static void NextFrame()
         {
             s_Down.Clear(); s_Down.UnionWith(s_Held); s_Down.ExceptWith(s_Last);
-            s_Up.Clear(); s_Up.UnionWith(s_Last); s_Up.ExceptWith(s_Held);
             s_Last.Clear(); s_Last.UnionWith(s_Held);
         }
 
@@ -31,7 +30,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return s_Last.Contains(key); }
         public static bool GetKey(string name) { return GetKey(ToKey(name)); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
 
         static KeyCode ToKey(string name)
         {

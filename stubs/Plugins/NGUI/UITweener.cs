@@ -107,10 +107,6 @@ public abstract class UITweener : MonoBehaviour
         enabled = true;
     }
 
-    public void PlayForward() { Play(true); }
-
-    public void PlayReverse() { Play(false); }
-
     public void ResetToBeginning()
     {
         m_Started = false;
