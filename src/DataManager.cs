@@ -204,41 +204,19 @@ public class DataManager
 
     public RLvUpData GetHeroLvUpData(ushort heroId, int level)
     {
-        for (int i = 0; i < m_HeroLvUpList.Count; i++)
-        {
-            if (m_HeroLvUpList[i]._HeroID == heroId && m_HeroLvUpList[i]._Level == level)
-            {
-                return m_HeroLvUpList[i];
-            }
-        }
-        return null;
+        return m_HeroLvUpList.Find(data => data._HeroID == heroId && data._Level == level);
     }
 
     public RLvUpData GetEquipLvUpData(ushort heroId, int equipId, int level)
     {
-        for (int i = 0; i < m_EquipLvUpList.Count; i++)
-        {
-            RLvUpData data = m_EquipLvUpList[i];
-            if (data._HeroID == heroId && data._EquipID == equipId && data._Level == level)
-            {
-                return data;
-            }
-        }
-        return null;
+        return m_EquipLvUpList.Find(data => data._HeroID == heroId && data._EquipID == equipId && data._Level == level);
     }
     #endregion
 
     #region 道具
     public RItemData GetItemDataById(ushort id)
     {
-        for (int i = 0; i < m_ItemList.Count; i++)
-        {
-            if (m_ItemList[i]._ID == id)
-            {
-                return m_ItemList[i];
-            }
-        }
-        return null;
+        return m_ItemList.Find(data => data._ID == id);
     }
 
     /// <summary>
@@ -246,67 +224,29 @@ public class DataManager
     /// </summary>
     public ArrayList GetItemDataByBelongType(int belongType)
     {
-        ArrayList list = new ArrayList();
-        for (int i = 0; i < m_ItemList.Count; i++)
-        {
-            if (m_ItemList[i]._BelongType == belongType)
-            {
-                list.Add(m_ItemList[i]);
-            }
-        }
-        return list;
+        return new ArrayList(m_ItemList.FindAll(data => data._BelongType == belongType));
     }
 
     public ArrayList GetDropListByGroupID(ushort groupId)
     {
-        ArrayList list = new ArrayList();
-        for (int i = 0; i < m_DropList.Count; i++)
-        {
-            if (m_DropList[i]._GroupID == groupId)
-            {
-                list.Add(m_DropList[i]);
-            }
-        }
-        return list;
+        return new ArrayList(m_DropList.FindAll(data => data._GroupID == groupId));
     }
 
     public ArrayList GetRewardDataByType(ushort type)
     {
-        ArrayList list = new ArrayList();
-        for (int i = 0; i < m_RewardList.Count; i++)
-        {
-            if (m_RewardList[i]._Type == type)
-            {
-                list.Add(m_RewardList[i]);
-            }
-        }
-        return list;
+        return new ArrayList(m_RewardList.FindAll(data => data._Type == type));
     }
     #endregion
 
     #region 怪物与子弹
     public RMonsterData GetMonsterDataById(ushort id)
     {
-        for (int i = 0; i < m_MonsterList.Count; i++)
-        {
-            if (m_MonsterList[i]._ID == id)
-            {
-                return m_MonsterList[i];
-            }
-        }
-        return null;
+        return m_MonsterList.Find(data => data._ID == id);
     }
 
     public RBulletData GetBulletDataByID(ushort id)
     {
-        for (int i = 0; i < m_BulletList.Count; i++)
-        {
-            if (m_BulletList[i]._ID == id)
-            {
-                return m_BulletList[i];
-            }
-        }
-        return null;
+        return m_BulletList.Find(data => data._ID == id);
     }
 
     /// <summary>
@@ -314,15 +254,7 @@ public class DataManager
     /// </summary>
     public ArrayList GetEmitterGroup(ushort groupId)
     {
-        ArrayList list = new ArrayList();
-        for (int i = 0; i < m_BulletEmitterList.Count; i++)
-        {
-            if (m_BulletEmitterList[i]._GroupID == groupId)
-            {
-                list.Add(m_BulletEmitterList[i]);
-            }
-        }
-        return list;
+        return new ArrayList(m_BulletEmitterList.FindAll(data => data._GroupID == groupId));
     }
 
     /// <summary>
@@ -330,15 +262,7 @@ public class DataManager
     /// </summary>
     public ArrayList GetMonsterEmitterGroup(int groupId)
     {
-        ArrayList list = new ArrayList();
-        for (int i = 0; i < m_MonsterEmitterList.Count; i++)
-        {
-            if (m_MonsterEmitterList[i]._GroupID == groupId)
-            {
-                list.Add(m_MonsterEmitterList[i]);
-            }
-        }
-        return list;
+        return new ArrayList(m_MonsterEmitterList.FindAll(data => data._GroupID == groupId));
     }
     #endregion
 
@@ -368,15 +292,7 @@ public class DataManager
     /// </summary>
     public List<RPlotData> GetPlotGroupBySceneId(ushort sceneId, ushort groupId)
     {
-        List<RPlotData> list = new List<RPlotData>();
-        for (int i = 0; i < m_PlotList.Count; i++)
-        {
-            if (m_PlotList[i]._SceneID == sceneId && m_PlotList[i]._GroupID == groupId)
-            {
-                list.Add(m_PlotList[i]);
-            }
-        }
-        return list;
+        return m_PlotList.FindAll(data => data._SceneID == sceneId && data._GroupID == groupId);
     }
 
     #endregion
