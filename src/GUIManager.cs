@@ -987,6 +987,7 @@ public class GUIManager
         TweenPosition[] tps = UITweener.current.gameObject.GetComponents<TweenPosition>();
         for(int i = 0; i < tps.Length; i++)
         {
+            tps[i].enabled = false;
             UnityEngine.Object.Destroy(tps[i]);
         }
     }

@@ -32,18 +32,48 @@ public class GuideTests : GameTests
         return Global.GUIMgr.UIFormList.Values.Sum(f => f.DisplayObject.GetComponentsInChildren<Tips_MaskGuide>(true).Length);
     }
 
-    /// <summary>Shows the form again, so that its slide-in opens its guide steps.</summary>
+    static int MasksAbove(Transform target)
+    {
+        int masks = 0;
+        for (Transform t = target.parent; t != null; t = t.parent)
+        {
+            masks += t.GetComponent<Tips_MaskGuide>() != null ? 1 : 0;
+        }
+        return masks;
+    }
+
+    /// <summary>Takes away the masks that other tests left on the screens, their targets put back.</summary>
+    static void ClearMasks()
+    {
+        foreach (Tips_MaskGuide mask in Global.GUIMgr.UIFormList.Values.SelectMany(f => f.DisplayObject.GetComponentsInChildren<Tips_MaskGuide>(true)))
+        {
+            foreach (Transform target in mask.GetComponentsInChildren<Transform>(true).Where(t => t.parent == mask.transform && t.name != "light" && t.name != "go_Dialog").ToList())
+            {
+                target.parent = mask.transform.parent;
+            }
+            Object.Destroy(mask.gameObject);
+        }
+    }
+
+    /// <summary>
+    /// Shows the form again, so that its slide-in opens its guide steps. First, as at the start,
+    /// the forms that hold steps open and hide in one frame, keeping their slide-ins for later.
+    /// </summary>
     static void Reopen(string formName)
     {
         CloseTips();
+        ClearMasks();
         Global.GUIMgr.ClosePanelView(formName);
+        Global.GUIMgr.OpenPanelView("ItemSelectForm");
+        Global.GUIMgr.OpenPanelView("HeroSelectForm");
+        Global.GUIMgr.OpenPanelView("MainForm");
         Global.GUIMgr.OpenPanelView(formName);
         Host.Wait(1.5f);
     }
 
     /// <summary>
-    /// The target must sit under a mask that shows the step's text; a click on it closes that
-    /// mask, moves to the next step and reports it to the server.
+    /// The target must sit under the one mask, which shows the step's text; a click on it closes
+    /// that mask, moves to the next step and reports it to the server.
     /// </summary>
     static void Walk(Transform target, GuideState step)
     {
@@ -51,12 +81,14 @@ public class GuideTests : GameTests
         Transform mask = target.parent;
         Tips_MaskGuide guide = mask.GetComponent<Tips_MaskGuide>();
         Assert.NotNull(guide);
+        Assert.Equal(1, MasksAbove(target));
         Assert.Equal(ConstString.NEWBIE_GUIDE_CONTENTS[(int)step], guide.Label_intro.text.Replace("\n", ""));
         // As Host.Click does, on this very object: names and paths may be ambiguous under masks.
         Assert.True(target.gameObject.activeInHierarchy);
         target.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
         Host.Step();
         Assert.NotSame(mask, target.parent);
+        Assert.Equal(0, MasksAbove(target));
         Assert.Equal((int)step + 1, User.CurNewbieGuideID);
         Assert.Equal((int)step + 1, ServerGuideID());
     }
@@ -126,11 +158,7 @@ public class GuideTests : GameTests
             Assert.False(Find("HeroSelectForm", "ScrollView").GetComponent<UIScrollView>().enabled);
             Walk(Find("HeroSelectForm", "HeroItemPage(Clone)004"), GuideState.ClickSelectHero);
             Assert.Equal(new ushort[] { 2, 3, 4 }, User._InUseHeroIDList);
-            // The card looks btn_next up among the form's direct children, so the step's mask is
-            // missing once an earlier mask was left around it; the button still closes the step.
-            Click("btn_next");
-            Assert.Equal((int)GuideState.Scene12, User.CurNewbieGuideID);
-            Assert.Equal((int)GuideState.Scene12, ServerGuideID());
+            Walk(Find("HeroSelectForm", "btn_next"), GuideState.OpenSelectScene2);
 
             // The strengthen steps: the third hero's card, the pop-up's first slot, its close
             // button, then back on hero select to go on.
@@ -168,11 +196,12 @@ public class GuideTests : GameTests
             Assert.True(User.IsNewGuideOver);
             Assert.True(Form("ItemSelectForm").activeSelf);
 
-            // Over: the screens that held steps show none, and their buttons move it no more.
-            int masks = Masks();
+            // Over: no mask is left, the screens that held steps show none, and their buttons
+            // move it no more.
+            Assert.Equal(0, Masks());
             Reopen("MainForm");
             Reopen("HeroSelectForm");
-            Assert.Equal(masks, Masks());
+            Assert.Equal(0, Masks());
             Click("btn_next");
             Assert.Equal(ConstPreference.MAX_NEWBIEGUIDE_ID + 1, User.CurNewbieGuideID);
             Assert.Equal(ConstPreference.MAX_NEWBIEGUIDE_ID + 1, ServerGuideID());
