@@ -8,20 +8,57 @@ public class ServerTests : GameTests
     {
     }
 
-    [Fact]
-    public void LoginAppliesServerUserRecord()
+    static void Login()
     {
-        Global.NetworkMgr.Send_UpdateMoney(0, 0, 12345, null);
-        Global.NetworkMgr.Send_UpdateMoney(0, 1, 678, null);
-        Host.Step();
         Global.NetworkMgr.Send_Login();
         Host.Step(3);
-        Assert.Equal(12345, Global.DataMgr.UserData.Gold);
-        Assert.Equal(678, Global.DataMgr.UserData.Diamond);
-        Global.GUIMgr.OpenPanelView("HeroSelectForm");
+    }
+
+    [Fact]
+    public void LoginAppliesServerUserRecordThatChargesWhatTheGameSpends()
+    {
+        Global.NetworkMgr.Send_DeleteUserById(0, null);
+        Global.NetworkMgr.Send_UpdateMoney(0, 0, 123456, null);
+        Global.NetworkMgr.Send_UpdateMoney(0, 1, 678, null);
         Host.Step();
-        Assert.Equal("12345", Text("HeroSelectForm", "go_gold/Label_num"));
+        Login();
+        Assert.Equal(123456, User.Gold);
+        Assert.Equal(678, User.Diamond);
+        CloseTips();
+        User.CurNewbieGuideID = ConstPreference.MAX_NEWBIEGUIDE_ID + 1;
+        Global.GUIMgr.OpenPanelView("HeroSelectForm");
+        Host.Wait(1);
+        Assert.Equal("123456", Text("HeroSelectForm", "go_gold/Label_num"));
         Assert.Equal("678", Text("HeroSelectForm", "go_diamond/Label_num"));
+
+        // A level-up, a hero for diamonds, a strengthen and an item, each taken by the game.
+        Click("HeroItemPage(Clone)001/go_front/Btn_lvlup");
+        Host.Wait(0.2f);
+        Click("HeroItemPage(Clone)007");
+        Click("Tips_ComfirmForm(Clone)/Btn_Confirm");
+        Host.Wait(1);
+        Click("HeroItemPage(Clone)001/go_front/Btn_StrenghEquip");
+        Click("btn_strengh0");
+        Host.Wait(0.2f);
+        Click("Tips_StrenghForm(Clone)/btn_close");
+        User.RemoveOwnItem(2004);
+        Global.GUIMgr.OpenPanelView("ItemSelectForm");
+        Host.Wait(1);
+        Click("btn_buy3");
+        Host.Wait(0.2f);
+        int gold = User.Gold;
+        int diamond = User.Diamond;
+        Assert.Equal(123456 - 2000 - 1000 - 5000, gold);
+        Assert.Equal(678 - 300, diamond);
+
+        // The server's record agrees: a new login changes nothing.
+        Login();
+        Assert.Equal(gold, User.Gold);
+        Assert.Equal(diamond, User.Diamond);
+        Assert.Equal(1, User.GetHeroLevel(1));
+        Assert.True(User.IsHeroOwner(7));
+        Assert.Equal(1, User.GetEquipByHeroID(1, 1)._Level);
+        Assert.Contains((ushort)2004, User._OwnItemIDList);
         Global.GUIMgr.OpenPanelView("MainForm");
         Host.Wait(1);
     }

@@ -213,16 +213,26 @@ public class ShopTests : GameTests
     public void FightRewardFlipsTheCheapestCardAndOffersTheRest()
     {
         ToMainMenu();
+        Global.NetworkMgr.Send_Login();
+        Host.Step(3);
+        int gold = User.Gold;
         // FightResultForm's call once the last star of a won stage lands.
         Global.GUIMgr.OpenPanelView("Tips_FightRewardForm");
         Host.Wait(0.5f);
         Assert.Equal("请选择一张卡片点击！", Text("Tips_FightRewardForm", "Label_TxtShow"));
         Assert.False(Active("Tips_FightRewardForm", "go_GetAllReward"));
         Click("Tips_FightRewardForm(Clone)/go_List/card3/btn_cardback");
+        // Only one card is picked: a second click, while the first flips, does nothing.
+        Host.Wait(0.1f);
+        Host.Click("Tips_FightRewardForm(Clone)/go_List/card1/btn_cardback");
         Host.Wait(1.5f);
         int[] costs = Enumerable.Range(1, 6).Select(i => int.Parse(Text("Tips_FightRewardForm", "go_List/card" + i + "/Label_count"))).ToArray();
         Assert.Equal(costs.Min(), costs[2]);
         Assert.Contains("获得金币+" + costs.Min(), Text("Tips_ComfirmForm", "Label_Center"));
+        // The server pays it once: the next login brings the gold.
+        Global.NetworkMgr.Send_Login();
+        Host.Step(3);
+        Assert.Equal(gold + costs.Min(), User.Gold);
         Click("Tips_ComfirmForm(Clone)/Btn_Confirm");
         Host.Wait(1);
         int rest = costs.Sum() - costs.Min();
@@ -355,9 +365,10 @@ public class ShopTests : GameTests
         User.Gold = 4321;
         Host.HoldKey(KeyCode.Escape, 1f / 60);
         Assert.Equal(4321, PlayerPrefs.GetInt("UserGold"));
+        // Sent to the background: saved to the file at once, so a killed game keeps it.
         User.Gold = 4322;
-        Main.Instance.gameObject.SendMessage("OnApplicationPause");
-        Assert.Equal(4322, PlayerPrefs.GetInt("UserGold"));
+        Host.Pause();
+        Assert.Contains("UserGold\t4322", File.ReadAllLines("PlayerPrefs.prefs"));
         int heroLv = User._OwnHeroLvList[0];
         int stageState = User._SceneLvList[4]._State;
         int equipLv = User._EquipList[0]._Level;

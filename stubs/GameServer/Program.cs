@@ -1,7 +1,7 @@
 // Plain stand-in of the game server: answers every action the client sends (ActionType) at
 // http://127.0.0.1:8036/service.aspx with a JSON object of strings, keeps the one player's record,
-// the rank list and reads its notices from notices.json and the daily rewards from the game's Reward.txt beside it. Packs go protobuf-encoded,
-// base64, in the field "pack".
+// the rank list and reads its notices from notices.json, and the rewards and the prices from the game's tables copied into Data/.
+// Packs go protobuf-encoded, base64, in the field "pack".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +17,7 @@ WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
 // Listens where the game looks for it: GAME_SERVER_HOST, else 127.0.0.1.
 builder.WebHost.UseUrls("http://" + (Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "127.0.0.1") + ":8036");
 WebApplication app = builder.Build();
-GameService service = new GameService(Path.Combine(AppContext.BaseDirectory, "notices.json"), Path.Combine(AppContext.BaseDirectory, "Reward.txt"));
+GameService service = new GameService(Path.Combine(AppContext.BaseDirectory, "notices.json"), Path.Combine(AppContext.BaseDirectory, "Data"));
 app.MapGet("/service.aspx", (HttpRequest request) =>
 {
     lock (service)
@@ -37,6 +37,10 @@ class GameService
     // As the client's ConstPreference: stage ids are out level * 10 + inner level.
     const int MaxOutSceneLevel = 5;
     const int MaxInnerSceneLevel = 5;
+    // As the client's ConstPreference: heroes, equipment slots per hero, the top hero level.
+    const int MaxHeroNum = 9;
+    const int MaxEquipNum = 4;
+    const int MaxHeroPowerLv = 9;
     // As the client's ConstPreference: the shop's gold page (diamonds paid, gold got), diamond page and free page.
     static readonly int[] ShopCostDiamonds = { 10, 30, 60, 120, 250, 500 };
     static readonly int[] ShopGetGolds = { 10000, 32000, 66000, 140000, 300000, 650000 };
@@ -44,8 +48,14 @@ class GameService
     static readonly int[] ShopGetFreeDiamonds = { 5, 10, 20 };
 
     readonly string m_NoticeFile;
-    // The daily login rewards (Type 1 rows of the game's reward table), day 1 first.
+    // The game's reward table, and its daily login rewards (Type 1 rows), day 1 first.
+    readonly List<Dictionary<string, int>> m_Rewards;
     readonly List<Dictionary<string, int>> m_DailyRewards;
+    // The prices: the game's hero, hero level-up, equipment level-up and item tables.
+    readonly List<Dictionary<string, int>> m_Heroes;
+    readonly List<Dictionary<string, int>> m_HeroLvUps;
+    readonly List<Dictionary<string, int>> m_EquipLvUps;
+    readonly List<Dictionary<string, int>> m_Items;
     RspUserPack m_User = NewUser();
     DateTime m_RewardDay;
     DateTime m_SurpriseDay;
@@ -53,14 +63,25 @@ class GameService
     int m_ReportedBoomUse;
     readonly Dictionary<string, int> m_Ranks = new Dictionary<string, int>();
 
-    public GameService(string noticeFile, string rewardFile)
+    public GameService(string noticeFile, string dataFolder)
     {
         m_NoticeFile = noticeFile;
-        string[] lines = File.ReadAllLines(rewardFile);
+        m_Rewards = Table(Path.Combine(dataFolder, "Reward.txt"));
+        m_DailyRewards = m_Rewards.Where(row => row["Type"] == 1).ToList();
+        m_Heroes = Table(Path.Combine(dataFolder, "Hero.txt"));
+        m_HeroLvUps = Table(Path.Combine(dataFolder, "HeroLvUp.txt"));
+        m_EquipLvUps = Table(Path.Combine(dataFolder, "EquipLvUp.txt"));
+        m_Items = Table(Path.Combine(dataFolder, "Item.txt"));
+    }
+
+    // The rows of a tab-separated table with a header line; cells that are not numbers read 0.
+    static List<Dictionary<string, int>> Table(string file)
+    {
+        string[] lines = File.ReadAllLines(file);
         string[] names = lines[0].Split('\t');
-        m_DailyRewards = lines.Skip(1).Where(line => line.Length > 0)
-            .Select(line => names.Zip(line.Split('\t'), (name, cell) => (name, cell)).ToDictionary(p => p.name, p => int.Parse(p.cell)))
-            .Where(row => row["Type"] == 1).ToList();
+        return lines.Skip(1).Where(line => line.Length > 0)
+            .Select(line => names.Zip(line.Split('\t'), (name, cell) => (name, cell)).ToDictionary(p => p.name, p => int.TryParse(p.cell, out int value) ? value : 0))
+            .ToList();
     }
 
     // A new player starts as the client does without saved data (ConstPreference's INIT_ values).
@@ -70,6 +91,9 @@ class GameService
         user._OwnHeroIDList.AddRange(new ushort[] { 1, 2, 3, 4 });
         user._OwnHeroLvList.AddRange(new ushort[] { 0, 0, 0, 0 });
         user._InUseHeroIDList.AddRange(new ushort[] { 1, 2, 3 });
+        // Every hero's equipment slots at level 0, hero 1's four slots first.
+        for (int i = 0; i < MaxHeroNum * MaxEquipNum; i++)
+            user._EquipmentList.Add(new RspEquipmentPack());
         return user;
     }
 
@@ -93,24 +117,31 @@ class GameService
                 answer["pack"] = Pack(user);
                 break;
             case ActionType.HeroLvUp:
+                // As the client's DealHeroLvUp: the cost of the hero's current level, below the top level.
                 int heroIdx = user._OwnHeroIDList.IndexOf(heroId);
-                if (heroIdx >= 0 && heroIdx < user._OwnHeroLvList.Count)
+                if (heroIdx >= 0 && heroIdx < user._OwnHeroLvList.Count && user._OwnHeroLvList[heroIdx] < MaxHeroPowerLv
+                    && Pay(m_HeroLvUps.Find(row => row["HeroID"] == heroId && row["Level"] == user._OwnHeroLvList[heroIdx])))
                     user._OwnHeroLvList[heroIdx]++;
                 break;
             case ActionType.HeroPurchase:
-                if (!user._OwnHeroIDList.Contains(heroId))
+                Dictionary<string, int> hero = m_Heroes.Find(row => row["ID"] == heroId);
+                if (!user._OwnHeroIDList.Contains(heroId) && hero != null && Pay(hero["PurchaseType"], hero["Cost"]))
                 {
                     user._OwnHeroIDList.Add(heroId);
                     user._OwnHeroLvList.Add(0);
                 }
                 break;
             case ActionType.ItemPurchase:
-                // The item id travels in heroId; a second 2001 is one more boom.
+                // The item id travels in heroId; as the client's DealPurchaseItem, gold is tried first,
+                // then diamonds. A second 2001 is one more boom.
+                answer["index"] = heroId.ToString();
+                Dictionary<string, int> item = m_Items.Find(row => row["ID"] == heroId);
+                if (item == null || !(item["GoldCost"] > 0 && Pay(0, item["GoldCost"]) || item["DiamondCost"] > 0 && Pay(1, item["DiamondCost"])))
+                    break;
                 if (!user._OwnItemIDList.Contains(heroId))
                     user._OwnItemIDList.Add(heroId);
                 else if (heroId == 2001)
                     user._BoomNum++;
-                answer["index"] = heroId.ToString();
                 break;
             case ActionType.FightResult:
                 answer["fightType"] = query["fightType"];
@@ -208,7 +239,18 @@ class GameService
                 }
                 break;
             case ActionType.EquipLvUp:
+                // The slot (1 to 4) travels in index; its cost is that of its current level.
+                int slot = (heroId - 1) * MaxEquipNum + index - 1;
+                if (slot >= 0 && slot < user._EquipmentList.Count && index >= 1 && index <= MaxEquipNum
+                    && Pay(m_EquipLvUps.Find(row => row["HeroID"] == heroId && row["EquipID"] == index && row["Level"] == user._EquipmentList[slot]._Level)))
+                    user._EquipmentList[slot]._Level++;
+                break;
             case ActionType.GetFightReward:
+                // The reward id travels in index; the client only shows the gold the server adds.
+                Dictionary<string, int> reward = m_Rewards.Find(row => row["ID"] == index);
+                if (reward != null)
+                    user._Gold += reward["GoldNum"];
+                break;
             case ActionType.MakePayOrder:
                 break;
             case ActionType.DeleteUser:
@@ -230,6 +272,24 @@ class GameService
                 break;
         }
         return answer;
+    }
+
+    // As the client's DealMoney: gold (0) or diamonds (1) are taken only when there are enough; type 2 costs nothing here.
+    bool Pay(int moneyType, int cost)
+    {
+        if (moneyType == 0 && m_User._Gold >= cost)
+            m_User._Gold -= cost;
+        else if (moneyType == 1 && m_User._Diamond >= cost)
+            m_User._Diamond -= cost;
+        else if (moneyType != 2)
+            return false;
+        return true;
+    }
+
+    // A level-up row's price; no row, no level-up.
+    bool Pay(Dictionary<string, int> lvUp)
+    {
+        return lvUp != null && Pay(lvUp["MoneyType"], lvUp["Cost"]);
     }
 
     // Booms are added to the shown count, which the client caps at 9.

@@ -22,11 +22,13 @@ namespace UnityEngine
             Step((int)Math.Ceiling(seconds / Time.Step - 1e-4));
         }
 
-        // Sends OnClick to the active object of that name, or path "a/b/c" from any object; false if none.
+        // Sends OnClick to the active object of that name, or path "a/b/c" from any object; false if none,
+        // or if its BoxCollider is disabled: NGUI's touch reaches enabled colliders only.
         public static bool Click(string nameOrPath)
         {
             GameObject go = FindActive(nameOrPath);
-            if (go == null) return false;
+            BoxCollider box = go == null ? null : go.GetComponent<BoxCollider>();
+            if (go == null || box != null && !box.enabled) return false;
             go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
             return true;
         }
@@ -41,8 +43,19 @@ namespace UnityEngine
 
         public static void Quit()
         {
+            Broadcast("OnApplicationQuit", null);
+        }
+
+        // The device sends the app to the background.
+        public static void Pause()
+        {
+            Broadcast("OnApplicationPause", true);
+        }
+
+        static void Broadcast(string method, object arg)
+        {
             foreach (Component c in new List<Component>(Scene.AllComponents(typeof(MonoBehaviour))))
-                Scene.Call((MonoBehaviour)c, "OnApplicationQuit", null, false, true);
+                Scene.Call((MonoBehaviour)c, method, arg, arg != null, true);
         }
 
         static GameObject FindActive(string nameOrPath)

@@ -46,7 +46,7 @@ public static class Player
         switch (parts[0])
         {
             case "click":
-                if (!Host.Click(arg)) Console.WriteLine("not found: " + arg);
+                if (!Host.Click(arg)) Console.WriteLine("not found or collider off: " + arg);
                 Host.Step();
                 break;
             case "key":
@@ -59,6 +59,9 @@ public static class Player
                 break;
             case "show":
                 Show();
+                break;
+            case "pause":
+                Host.Pause();
                 break;
             case "quit":
                 Host.Quit();
