@@ -108,8 +108,8 @@ public class ExtrasTests : GameTests
             Assert.Equal(gold + 50, User.CurFightGold);
             Assert.Equal(score + 15 * Global.CharacterMgr.GetSceneLevelParam(), User.CurScore);
 
-            // Each entry of group 1 is rolled against the sum of the chances so far (58 by the
-            // last): a kill all but always drops, the items of one entry only.
+            // Each entry of group 1 is rolled against the sum of the chances so far (32 by the
+            // last): a kill drops the items of one entry, or none.
             ArrayList group = Global.DataMgr.GetDropListByGroupID(1);
             ArrayList layer = Global.LayerMgr.GetLayer(LayerType.CHARACTER_BULLET_LAYER).ObjectList;
 #pragma warning disable 618
@@ -123,8 +123,25 @@ public class ExtrasTests : GameTests
                 }
                 List<ushort> items = layer.OfType<Item>().Skip(before).Select(i => i.ID).ToList();
                 RDropData entry = group.Cast<RDropData>().FirstOrDefault(d => items.Count > 0 && d._itemsID[0] == items[0]);
-                Assert.Equal(Enumerable.Repeat(entry._itemsID[0], entry._itemsNum[0]), items);
+                Assert.Equal(entry == null ? Enumerable.Empty<ushort>() : Enumerable.Repeat(entry._itemsID[0], entry._itemsNum[0]), items);
             }
+
+            // Over a few thousand kills each item the group lists drops in at least one kill in a
+            // hundred, so that a few stages of play bring every one of them.
+            Dictionary<ushort, int> drops = group.Cast<RDropData>().ToDictionary(d => d._itemsID[0], d => 0);
+            Monster dropper = AddMonster(1001);
+            for (int kill = 0; kill < 3000; kill++)
+            {
+                Global.LayerMgr.GetLayer(LayerType.CHARACTER_BULLET_LAYER).RemoveAll();
+                for (IEnumerator drop = dropper.CreateDrapItem(); drop.MoveNext();)
+                {
+                }
+                foreach (Item item in layer.OfType<Item>().Take(1))
+                {
+                    drops[item.ID]++;
+                }
+            }
+            Assert.All(drops, drop => Assert.True(drop.Value >= 30, drop.Key + " dropped " + drop.Value + " times"));
         }
         finally
         {
