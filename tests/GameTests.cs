@@ -47,6 +47,13 @@ public abstract class GameTests
         Host.Step();
     }
 
+    /// <summary>Logs in again: the server's record replaces the local one.</summary>
+    protected static void Login()
+    {
+        Global.NetworkMgr.Send_Login();
+        Host.Step(3);
+    }
+
     /// <summary>Closes the pop-ups so that the next test starts on a plain screen.</summary>
     protected static void CloseTips()
     {

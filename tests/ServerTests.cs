@@ -8,12 +8,6 @@ public class ServerTests : GameTests
     {
     }
 
-    static void Login()
-    {
-        Global.NetworkMgr.Send_Login();
-        Host.Step(3);
-    }
-
     [Fact]
     public void LoginAppliesServerUserRecordThatChargesWhatTheGameSpends()
     {

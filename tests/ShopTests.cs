@@ -52,8 +52,7 @@ public class ShopTests : GameTests
         Global.NetworkMgr.Send_DeleteUserById(0, null);
         Global.NetworkMgr.Send_UpdateGuideID(guideId, null);
         Host.Step();
-        Global.NetworkMgr.Send_Login();
-        Host.Step(3);
+        Login();
     }
 
     [Fact]
@@ -63,8 +62,7 @@ public class ShopTests : GameTests
         Global.NetworkMgr.Send_UpdateMoney(0, 0, 1000, null);
         Global.NetworkMgr.Send_UpdateMoney(0, 1, 100, null);
         Host.Step();
-        Global.NetworkMgr.Send_Login();
-        Host.Step(3);
+        Login();
         CloseTips();
         Click("btn_shop");
         Host.Wait(1);
@@ -83,8 +81,7 @@ public class ShopTests : GameTests
         Host.Step();
         Assert.Equal(90, User.Diamond);
         // The server keeps them for the next start.
-        Global.NetworkMgr.Send_Login();
-        Host.Step(3);
+        Login();
         Assert.Equal(33000, User.Gold);
         Assert.Equal(90, User.Diamond);
         Click("Tips_ShopForm(Clone)/btn_back");
@@ -213,8 +210,7 @@ public class ShopTests : GameTests
     public void FightRewardFlipsTheCheapestCardAndOffersTheRest()
     {
         ToMainMenu();
-        Global.NetworkMgr.Send_Login();
-        Host.Step(3);
+        Login();
         int gold = User.Gold;
         // FightResultForm's call once the last star of a won stage lands.
         Global.GUIMgr.OpenPanelView("Tips_FightRewardForm");
@@ -230,8 +226,7 @@ public class ShopTests : GameTests
         Assert.Equal(costs.Min(), costs[2]);
         Assert.Contains("获得金币+" + costs.Min(), Text("Tips_ComfirmForm", "Label_Center"));
         // The server pays it once: the next login brings the gold.
-        Global.NetworkMgr.Send_Login();
-        Host.Step(3);
+        Login();
         Assert.Equal(gold + costs.Min(), User.Gold);
         Click("Tips_ComfirmForm(Clone)/Btn_Confirm");
         Host.Wait(1);
@@ -264,8 +259,7 @@ public class ShopTests : GameTests
         Assert.Contains("获得金币+1000", Text("Tips_ComfirmForm", "Label_Center"));
         // It closes once slid out, so it slides in again next time.
         Assert.False(form.gameObject.activeSelf);
-        Global.NetworkMgr.Send_Login();
-        Host.Step(3);
+        Login();
         Assert.Equal(gold + 1000, User.Gold);
         CloseTips();
         Global.GUIMgr.UpdateDailyRewardForm(1);
