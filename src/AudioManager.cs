@@ -49,6 +49,7 @@ public class AudioManager
 		}
 		set
 		{
+			m_BGMVol = value;
 			if (m_BGM == null)
 			{
 				return;

@@ -319,6 +319,13 @@ public class Bullet : SpriteObject
 		//判断声音并停止
 		Global.AudioMgr.CleanAudio(DisplayObject);
 
+        // The pooled object's next bullet hooks its own handlers.
+        if (dispatcher != null)
+        {
+            dispatcher.TriggerEnter -= TriggerEnter;
+            dispatcher.TriggerExit -= TriggerExit;
+        }
+
 
         //销毁对象处理
         PathologicalGames.PoolManager.Pools["Bullet"].Despawn(m_DisplayObject.transform); 

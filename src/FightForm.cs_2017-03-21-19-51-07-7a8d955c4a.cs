@@ -57,11 +57,13 @@ public class FightForm : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs each time the form is shown. It resets the score and gold labels to 0 before the live
-	/// values start rolling again.
+	/// Runs each time the form is shown. It resets the score and gold labels, and the values they
+	/// roll from, to 0 before the live values start rolling again.
 	/// </summary>
 	void OnEnable()
 	{
+        m_lastScore = 0;
+        m_lastGold = 0;
         UpdateLabelScore(0);
         UpdateLabelGold(0);
         UpdateInitShow();
@@ -118,23 +120,26 @@ public class FightForm : MonoBehaviour
     }
 
     /// <summary>
-    /// The score label counts up in steps of 10, about one step per frame. Example: going from 0 to
-    /// 30 gives splitFrame 60/30 = 2 and shows 0, 10, 20, 30.
+    /// The score label counts up in steps of 10, about one step per frame, and ends on the score.
+    /// Example: going from 0 to 25 gives splitFrame 60/25 = 2 and shows 0, 10, 20, 25.
     /// </summary>
     IEnumerator UpdateScoreShow(int curScore)
     {
         // Any non-null yield in a Unity coroutine waits exactly one frame, so splitFrame only
         // decides whether to wait at all. It is 0 once the gain exceeds 60.
         int splitFrame = 60 / (curScore - m_lastScore);
-        for (int i = m_lastScore; i <= curScore; i += 10)
+        int lastScore = m_lastScore;
+        // The target is stored at once: a later call measures from it, and this roll stops as soon
+        // as a later one has taken over.
+        m_lastScore = curScore;
+        for (int i = lastScore; i <= curScore && m_lastScore == curScore; i += 10)
         {
             UpdateLabelScore(i);
             if (splitFrame > 0)
                 yield return splitFrame;
         }
-        // The target is stored only after the roll ends. Calls made during the roll still measure
-        // from the old value.
-        m_lastScore = curScore;
+        if (m_lastScore == curScore)
+            UpdateLabelScore(curScore);
         yield return null;
     }
 
@@ -156,13 +161,14 @@ public class FightForm : MonoBehaviour
     IEnumerator UpdateGoldShow(int curGold)
     {
         int splitFrame = 60 / (curGold - m_lastGold);
-        for (int i = m_lastGold; i <= curGold; i++)
+        int lastGold = m_lastGold;
+        m_lastGold = curGold;
+        for (int i = lastGold; i <= curGold && m_lastGold == curGold; i++)
         {
             UpdateLabelGold(i);
             if (splitFrame > 0)
                 yield return splitFrame;
         }
-        m_lastGold = curGold;
         yield return null;
     }
 

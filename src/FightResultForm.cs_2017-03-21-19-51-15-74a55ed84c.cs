@@ -138,7 +138,7 @@ public class FightResultForm : MonoBehaviour {
 
 	/// <summary>
 	/// Puts the panels back at their off-screen start, so the next slide-in runs from the same
-	/// place.
+	/// place, and stops the counting.
 	/// </summary>
 	void OnDisable()
 	{
@@ -150,6 +150,10 @@ public class FightResultForm : MonoBehaviour {
         go_panel.transform.localPosition = new Vector3( go_panel.transform.localPosition.x, 800, 0);
 
         CancelInvoke();
+        // Counting stops with the screen; the next showing starts it again from nothing once its
+        // panels have arrived.
+        m_NumRollingState = 0;
+        curScore = curGold = curKilled = 0;
     }
 
     public void UpdateInitShow(bool isWin)

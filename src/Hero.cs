@@ -72,7 +72,7 @@ public class Hero : Character
         {
             if (value > ConstPreference.MAX_HERO_POWERLV)
             {
-                m_PowerLevel = 0;
+                m_PowerLevel = ConstPreference.MAX_HERO_POWERLV;
             }
             else
             {

@@ -214,7 +214,7 @@ public class HeroItemPageInfo : MonoBehaviour
 
 		// Only toggled when the state differs. OnClick reads this cover's active state as the
 		// current selection state.
-		if (go_cover.gameObject.activeInHierarchy == isSelected) 
+		if (go_cover.gameObject.activeSelf == isSelected) 
 		{
 			return;
 		}

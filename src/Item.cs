@@ -124,6 +124,11 @@ public class Item : Character
     public override void DestoryObject()
     {
         m_IsLive = false;
+        if (dispatcher != null)
+        {
+            dispatcher.TriggerEnter -= TriggerEnter;
+            dispatcher.TriggerExit -= TriggerExit;
+        }
         PoolManager.Pools["Item"].Despawn(m_DisplayObject.transform);
     }
 

@@ -314,6 +314,7 @@ public class Main : MonoBehaviour
         catch (System.Exception e)
         {
             Debug.Log(e);
+            return false;
         }
         return true;
     }

@@ -122,20 +122,20 @@ public class MainPlayerController : MonoBehaviour
             }
             touchdeltaPos = touch.deltaPosition;
             if (touchdeltaPos.x > 0) {
-                ChangeSpeed(1, m_Speed, 0);
+                ChangeSpeed(1, m_Speed, Global.MainPlayerMgr.CurHeroSpeed.y);
             } else if (touchdeltaPos.x < 0) {
-                ChangeSpeed(1, -m_Speed, 0);
+                ChangeSpeed(1, -m_Speed, Global.MainPlayerMgr.CurHeroSpeed.y);
             } else {
                 ChangeSpeed(-1, 0, 0);
             }
 
             if (touchdeltaPos.y > 0)
             {
-                ChangeSpeed(1, 0, m_Speed);
+                ChangeSpeed(1, Global.MainPlayerMgr.CurHeroSpeed.x, m_Speed);
             }
             else if (touchdeltaPos.y < 0)
             {
-                ChangeSpeed(1, 0, -m_Speed);
+                ChangeSpeed(1, Global.MainPlayerMgr.CurHeroSpeed.x, -m_Speed);
             }
             else
             {

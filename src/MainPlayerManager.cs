@@ -252,7 +252,6 @@ public class MainPlayerManager
         {
             m_HeroList[index].DestoryObject();
             m_HeroList.RemoveAt(index);
-            m_HeroList[index] = null;
         }
     }
 

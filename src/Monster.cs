@@ -1066,6 +1066,12 @@ public class Monster : Character
         m_IsLive = false;
         BulletEmitterClean();
         Global.AudioMgr.CleanAudio(m_DisplayObject);
+        if (dispatcher != null)
+        {
+            dispatcher.TriggerEnter -= TriggerEnter;
+            dispatcher.TriggerExit -= TriggerExit;
+            dispatcher.MoveComplete -= OnItweenComplete;
+        }
         
         PathologicalGames.PoolManager.Pools["Monster"].Despawn(m_DisplayObject.transform);
     }

@@ -91,8 +91,10 @@ public class MonsterEmitter : MonoBehaviour
 
     private void OnDisable()
     {
-        // Cancels every pending Invoke, including the self-destroy timer.
+        // Cancels every pending Invoke, including the self-destroy timer; the warning effect whose
+        // removal is cancelled goes now.
         CancelInvoke();
+        DestoryEffectObj();
     }
 
     private void CancelFollow()

@@ -1517,10 +1517,11 @@ public class RUserData
                     //更改记录通关数据最大值
                     if (_CurInnerScenelevel >= ConstPreference.Max_InnerSceneLevel)
                     {
-                        // On the final stage, the method returns here and the fight result form is
-                        // not opened.
+                        // On the final stage, the current stage stays and the fight result form
+                        // opens.
                         if (_CurOutSceneLevel >= ConstPreference.Max_OutSceneLevel)
                         {
+                            Global.GUIMgr.OpenFightResult(fightResult);
                             return;
                         }
                         else
@@ -1768,7 +1769,7 @@ public class RUserData
                 //精彩礼包
                 Gold += 10000;
                 Diamond += 20;
-                BoomNum += 5;
+                BoomNum = RealBoomNum + 5;
                 // Claiming this pack uses up today's surprise reward. IsCanShowGetSurpriseReward
                 // also stops it after 3 claims.
                 GetSurpriseRewardTimes++;
@@ -1778,7 +1779,7 @@ public class RUserData
                 //保险礼包
                 Gold += 30000;
                 Diamond += 50;
-                BoomNum += 3;
+                BoomNum = RealBoomNum + 3;
                 break;
             case 2:
                 //金币礼包
@@ -1790,13 +1791,13 @@ public class RUserData
                 break;
             case 4:
                 //炸弹礼包
-                BoomNum += 10;
+                BoomNum = RealBoomNum + 10;
                 break;
             case 5:
                 //全套礼包
                 Gold += 30000;
                 Diamond += 200;
-                BoomNum += 10;
+                BoomNum = RealBoomNum + 10;
                 break;
             case 6:
             case 7:

@@ -404,8 +404,8 @@ public class SelectHeroForm : MonoBehaviour {
             Global.GuideMgr.CloseGuide(GuideState.OpenSelectScene3, UIButton.current.transform);
             Global.GuideMgr.CloseGuide(GuideState.Next2SelectItem, UIButton.current.transform);
             m_ScrollView.enabled = true;
-            HeroInfoList[0].Btn_StrenghEquip.isEnabled = true;
-            HeroInfoList[0].Btn_lvlup.isEnabled = true;
+            HeroInfoList[3].Btn_StrenghEquip.isEnabled = true;
+            HeroInfoList[3].Btn_lvlup.isEnabled = true;
             if (Global.CharacterMgr.IsNormalMode)
             {
                 Global.GUIMgr.OpenPanelView("SelectSceneLvForm");

@@ -161,8 +161,7 @@ public class SelectItemForm : MonoBehaviour {
         go_gold.localPosition = new Vector3(-400f, go_gold.localPosition.y, 0);
         go_diamond.localPosition = new Vector3(400f, go_diamond.localPosition.y, 0);
         go_panel.localPosition = new Vector3(800f, go_panel.localPosition.y, 0);
-        // Uses go_panel's y for the scroll view.
-        go_scrollView.localPosition = new Vector3(800f, go_panel.localPosition.y, 0);
+        go_scrollView.localPosition = new Vector3(800f, go_scrollView.localPosition.y, 0);
         for (int i = 0; i < grid_Trans.childCount; i++)
         {
             ItemChildren[i].localPosition = new Vector3(800f, ItemChildren[i].localPosition.y, 0);

@@ -198,13 +198,14 @@ public class Tips_FightRewardForm : MonoBehaviour {
 	void Recv_OnGetFightReward(ActionResult result)
 	{
 		int resultState = int.Parse(result["resultStatus"]);
-		// Even when the result is an error, the gold dialog below still opens.
+		// An error shows no gold dialog.
 		if(resultState != 0)
 		{
 			if(resultState == ConstPreference.ActionData_ErrorCode)
 				Main.Instance.StartCoroutine(Global.NetworkMgr.ShowNetErrorDialog());
 			
 			Debug.Log(result["resultStatus"] + ":" + result["errorInfo"]);
+			return;
 		}
 		string content = null;
 		content = string.Format("获得{0}+{1}" , "金币" , m_RewardDataList[m_CurMinIndex].cost);

@@ -44,8 +44,7 @@ public class Tips_MailForm : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows one row per notice. Rows after the last notice are hidden only when there are fewer
-    /// than 5 notices, and up to index 5, so six rows are needed.
+    /// Shows one row per notice and hides the rows after the last notice.
     /// </summary>
     public void UpdateNoticeData(RspNoticePack rspNoticePack)
     {
@@ -53,9 +52,9 @@ public class Tips_MailForm : MonoBehaviour
         {
             UpdateOneNoticeData(i, rspNoticePack.NoticeDataList[i]);
         }
-        if (rspNoticePack.NoticeDataList.Count < 5)
+        if (rspNoticePack.NoticeDataList.Count < Go_MailParent.Length)
         {
-            for (int i = rspNoticePack.NoticeDataList.Count; i < 6; i++)
+            for (int i = rspNoticePack.NoticeDataList.Count; i < Go_MailParent.Length; i++)
             {
                 Go_MailParent[i].gameObject.SetActive(false);
             }

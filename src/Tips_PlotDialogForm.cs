@@ -106,7 +106,9 @@ public class Tips_PlotDialogForm : MonoBehaviour {
 
 	void OnFinished()
 	{
-		// Moves on automatically 5 s after a line has slid in.
+		// Moves on automatically 5 s after the last line has slid in; a line passed by a tap while
+		// still sliding in starts no advance of its own.
+		StopAllCoroutines();
 		StartCoroutine(NextDialog());
 	}
 

@@ -25,9 +25,9 @@ public class Tips_RegisterAndLoginForm : MonoBehaviour {
 
     void OnDisable() 
     {
-        // Parks the panel off-screen at x 800 so the slide-in on the next enable starts from
+        // Parks the panel off-screen at y 800 so the slide-in on the next enable starts from
         // outside the view.
-        transform.localPosition = new Vector3(800f, transform.localPosition.y, 0f);
+        transform.localPosition = new Vector3(transform.localPosition.x, 800f, 0f);
     }
 
     public void OnBtnRegisterClick()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -243,12 +244,59 @@ public class FightTests : GameTests
             Assert.Equal(kills + 1, User.KilledNum);
             Host.Step();
             Assert.True(bar == null);
-            // The score label rolls up in tens to the score.
+            // The score label rolls up to the score.
             Host.Wait(1);
-            Assert.InRange(int.Parse(Script<FightForm>("FightForm").Label_Score.text), User.CurScore - 9, User.CurScore);
+            Assert.Equal(User.CurScore.ToString(), Script<FightForm>("FightForm").Label_Score.text);
+            // Each spent bullet lets go of its pooled object, so the object's hits reach only the
+            // bullet that holds it now.
+            Bullet next = new Bullet(9, SpriteType.PlayerBullet);
+            Delegate handlers = (Delegate)typeof(EventDispatcher).GetField("TriggerEnter", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(next.DisplayObject.GetComponent<EventDispatcher>());
+            Assert.Single(handlers.GetInvocationList());
+            next.DestoryObject();
         }
         finally
         {
+            LeaveFight();
+        }
+    }
+
+    [Fact]
+    public void HudScoreEndsOnTheScoreNotTheLastTen()
+    {
+        EnterFight();
+        try
+        {
+            Global.CurState = GameState.GamePause;
+            User.CurScore = 925;
+            Host.Step(10);
+            Assert.Equal("925", Script<FightForm>("FightForm").Label_Score.text);
+        }
+        finally
+        {
+            LeaveFight();
+        }
+    }
+
+    [Fact]
+    public void WinningTheLastStageShowsTheResultAndStaysOnIt()
+    {
+        int maxStage = User.CurMaxSceneLevelID;
+        User.CurMaxSceneLevelID = ConstPreference.Max_OutSceneLevel * 10 + ConstPreference.Max_InnerSceneLevel;
+        int stage = EnterFight();
+        try
+        {
+            // The player's fly-out after the boss reports the win; with no kills it earns no star,
+            // and the next-stage button opens with the screen.
+            User.KilledNum = 0;
+            User.UpdateFightResultData(0, true);
+            Assert.True(WaitFor(() => Shown("FightResultForm"), 1));
+            Assert.Equal(stage, User.CurSceneLevelID);
+            Host.Wait(1);
+            Assert.True(Script<FightResultForm>("FightResultForm").btn_returnselect.isEnabled);
+        }
+        finally
+        {
+            User.CurMaxSceneLevelID = maxStage;
             LeaveFight();
         }
     }

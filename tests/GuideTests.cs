@@ -159,6 +159,8 @@ public class GuideTests : GameTests
             Walk(Find("HeroSelectForm", "HeroItemPage(Clone)004"), GuideState.ClickSelectHero);
             Assert.Equal(new ushort[] { 2, 3, 4 }, User._InUseHeroIDList);
             Walk(Find("HeroSelectForm", "btn_next"), GuideState.OpenSelectScene2);
+            // The fourth card's buttons, locked by the step before, are unlocked again.
+            Assert.True(heroForm.GetComponentsInChildren<HeroItemPageInfo>(true).First(p => p.name == "HeroItemPage(Clone)004").Btn_lvlup.isEnabled);
 
             // The strengthen steps: the third hero's card, the pop-up's first slot, its close
             // button, then back on hero select to go on.

@@ -199,6 +199,8 @@ public class MenuTests : GameTests
         User.RemoveOwnItem(2004);
         if (!User._OwnItemIDList.Contains(2001)) User.AddOwnItem(2001);
         Open("ItemSelectForm");
+        // Each opening slides the list in at its own height, not at the state panel's.
+        Assert.Equal(60f, Form("ItemSelectForm").transform.Find("go_itemList").localPosition.y);
         System.Collections.ArrayList items = Global.DataMgr.GetItemDataByBelongType(1);
         for (int i = 1; i <= items.Count; i++)
         {

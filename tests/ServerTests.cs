@@ -1,3 +1,4 @@
+using GameServer.Pack;
 using UnityEngine;
 using Xunit;
 
@@ -86,6 +87,17 @@ public class ServerTests : GameTests
         Assert.Equal("欢迎来到游戏", mail.Labels_Title[0].text);
         Assert.True(mail.Go_MailParent[2].gameObject.activeSelf);
         Assert.False(mail.Go_MailParent[3].gameObject.activeSelf);
+        // A full page of six, then five: the sixth row goes.
+        RspNoticePack page = new RspNoticePack();
+        for (int i = 0; i < 6; i++)
+        {
+            page.NoticeDataList.Add(new NoticeData { Title = "notice" + i, Content = "text" });
+        }
+        mail.UpdateNoticeData(page);
+        Assert.True(mail.Go_MailParent[5].gameObject.activeSelf);
+        page.NoticeDataList.RemoveAt(5);
+        mail.UpdateNoticeData(page);
+        Assert.False(mail.Go_MailParent[5].gameObject.activeSelf);
         CloseTips();
     }
 

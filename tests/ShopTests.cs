@@ -129,6 +129,11 @@ public class ShopTests : GameTests
             Assert.Equal(30000, User.Gold);
             Assert.Equal(550, User.Diamond);
             Assert.Equal(10, User.RealBoomNum);
+            // Above nine booms a second pack still adds its ten.
+            Click("btn_gift5");
+            Click("Tips_PayForm(Clone)/btn_get");
+            Host.Step(4);
+            Assert.Equal(20, User.RealBoomNum);
         }
         finally
         {
