@@ -1,4 +1,3 @@
-using Lang;
 using UnityEngine;
 
 public class Boss : Monster

@@ -1,5 +1,4 @@
 using UnityEngine;
-using math;
 
 using ProtoBuf;
 using ProtoBuf.Meta;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using math;
 
 using ProtoBuf;
 using ProtoBuf.Meta;

@@ -1,4 +1,0 @@
-// The namespace named by "using Lang;" in Boss; nothing is used from it.
-namespace Lang
-{
-}
