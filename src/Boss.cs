@@ -140,7 +140,7 @@ public class Boss : Monster
 
                 //产生掉落物
                 Main.Instance.StartCoroutine(CreateDrapItem());
-                Global.AudioMgr.PlayEOM((ushort)16, true);
+                Global.AudioMgr.PlayEOM(16, true);
                 //移除所有的效果
 
                 Global.EffectMgr.RemoveAllEffects(DisplayObject);
@@ -151,7 +151,7 @@ public class Boss : Monster
                 Global.CharacterMgr.OnBossDead();
 
                 //创建声效
-                Global.AudioMgr.PlayEOM((ushort)18, false);
+                Global.AudioMgr.PlayEOM(18, false);
 
                 //播放boss死亡爆炸特效
                 Global.EffectMgr.AddEffect(3115, m_ScreenPos);

@@ -120,7 +120,7 @@ public class FightResultForm : MonoBehaviour {
             //等待星星bling bling 
             m_StarNumIndex = curUserData.CurLevelAssess;
             InvokeRepeating("OnStartEffect", 0.4f, 0.8f);
-            Global.AudioMgr.PlayEOM((ushort)15, true);
+            Global.AudioMgr.PlayEOM(15, true);
             //执行多条新手指引
             Global.GuideMgr.OpenGuide(GuideState.ReturnMap12, btn_returnselect.transform);
             Global.GuideMgr.OpenGuide(GuideState.ReturnMap13, btn_returnselect.transform);
@@ -129,7 +129,7 @@ public class FightResultForm : MonoBehaviour {
 		{
             btn_returnselect.isEnabled = true;
             Global.GUIMgr.UpdatePayForm(1);
-            Global.AudioMgr.PlayEOM((ushort)17, true);
+            Global.AudioMgr.PlayEOM(17, true);
 		}
 		// State 1 starts the chain: gold, then kills, then score. Each finished label adds 1, and
 		// 4 stops it.

@@ -136,7 +136,7 @@ public class GameOverForm : MonoBehaviour
         // The step is the target times the frame time, so each label reaches its value in about
         // one second whatever the target. E.g. with a score of 500 at 0.02 s a frame, the label
         // gains 10 a frame.
-        rollingSpeed = (float)Global.DataMgr.UserData.FinalScore * RealTime.deltaTime;
+        rollingSpeed = Global.DataMgr.UserData.FinalScore * RealTime.deltaTime;
         curScore += rollingSpeed;
         // With a target of zero the first step already fails this test, so the label shows 0 and
         // the state moves on in one frame.
@@ -155,7 +155,7 @@ public class GameOverForm : MonoBehaviour
     }
     void SetGoldLabel()
     {
-        rollingSpeed = (float)Global.DataMgr.UserData.FinalGold * RealTime.deltaTime;
+        rollingSpeed = Global.DataMgr.UserData.FinalGold * RealTime.deltaTime;
         curGold += rollingSpeed;
         if (curGold < Global.DataMgr.UserData.FinalGold)
         {
@@ -171,7 +171,7 @@ public class GameOverForm : MonoBehaviour
     void SetKilledLabel()
     {
 
-        rollingSpeed = (float)Global.DataMgr.UserData.KilledNum * RealTime.deltaTime;
+        rollingSpeed = Global.DataMgr.UserData.KilledNum * RealTime.deltaTime;
         curKilled += rollingSpeed;
 
         if (curKilled < Global.DataMgr.UserData.KilledNum)
@@ -188,7 +188,7 @@ public class GameOverForm : MonoBehaviour
     void SetKilledBossLabel()
     {
 
-        rollingSpeed = (float)Global.DataMgr.UserData.KilledBossNum * RealTime.deltaTime;
+        rollingSpeed = Global.DataMgr.UserData.KilledBossNum * RealTime.deltaTime;
         curKilledBoss += rollingSpeed;
 
         if (curKilledBoss < Global.DataMgr.UserData.KilledBossNum)

@@ -249,7 +249,7 @@ public class Hero : Character
     {
         m_lastSkillTime = Time.realtimeSinceStartup;
         Global.GUIMgr.AddSkillEffect2FightForm(9007, 1.0f, m_ID);
-        Global.AudioMgr.PlayEOM((ushort)4, true, false);
+        Global.AudioMgr.PlayEOM(4, true, false);
         m_IsSkillCDing = true;
         switch (m_ID)
         {

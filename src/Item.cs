@@ -43,7 +43,7 @@ public class Item : Character
 
     IEnumerator InitItem()
     {       
-        RItemData mData = Global.DataMgr.GetItemDataById((ushort)m_ID);
+        RItemData mData = Global.DataMgr.GetItemDataById(m_ID);
 
         if (mData == null)
         {

@@ -110,12 +110,12 @@ public class MainPlayerController : MonoBehaviour
             switch (touch.phase)
             {
                 case TouchPhase.Began://首次接触屏幕：记录触摸点到物体中心上的偏移量  
-                    deltaPosition = m_CurPos - (Vector3)m_Trans.position;
+                    deltaPosition = m_CurPos - m_Trans.position;
                     break;
                 case TouchPhase.Moved:
                     break;
                 case TouchPhase.Stationary:
-                    deltaPosition = m_CurPos - (Vector3)m_Trans.position;
+                    deltaPosition = m_CurPos - m_Trans.position;
                     break;
                 case TouchPhase.Ended:
                     break;

@@ -129,7 +129,7 @@ public class Monster : Character
         }
        
         //创建生物之后，应当初始化对应的参数;(血量,掉落组,移动参数,)
-        m_MaxHP = (int)mData._HP;
+        m_MaxHP = mData._HP;
         HP = m_MaxHP;
        
         

@@ -1108,7 +1108,7 @@ public class RUserData
         // Clamps a stored level that has gone past the maximum instead of raising it further.
         if (_OwnHeroLvList[idx] >= ConstPreference.MAX_HERO_POWERLV)
         {
-            _OwnHeroLvList[idx] = (ushort)ConstPreference.MAX_HERO_POWERLV;
+            _OwnHeroLvList[idx] = ConstPreference.MAX_HERO_POWERLV;
         }
         else
         {

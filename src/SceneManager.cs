@@ -39,7 +39,7 @@ public class SceneManager
         // in CreateDefaultScene are removed too.
         Global.LayerMgr.GetLayer(LayerType.FARER_SCENE_LAYER).RemoveAll();
         Global.LayerMgr.GetLayer(LayerType.MIDDLE_SCENE_LAYER).RemoveAll();
-        Global.AudioMgr.PlayBGM((byte)10, 1f);
+        Global.AudioMgr.PlayBGM(10, 1f);
     }
     public void CreateDefaultScene()
     {
@@ -65,7 +65,7 @@ public class SceneManager
         cloud = new Cloud(101, new Point(-250, 430));
         Global.LayerMgr.GetLayer(LayerType.MIDDLE_SCENE_LAYER).Add<Cloud>(ref cloud);
 
-        Global.AudioMgr.PlayBGM((byte)1, 1f);
+        Global.AudioMgr.PlayBGM(1, 1f);
 
         // The two 102 clouds are stretched 2x vertically, drawn at 30% alpha and scroll on Y at
         // different speeds. The mismatch in speeds gives a layered streaking effect.
