@@ -404,7 +404,7 @@ public class Character : SpriteObject
         }
         else
         {
-            Global.MainPlayerMgr.OnMvoeComplete();
+            Global.MainPlayerMgr.OnMoveComplete();
         }
     }
 }

@@ -148,7 +148,7 @@ public class MainPlayerManager
         m_MainPlayer.MoveTo(new Point(0, -300), 100f);
     }
 
-    public void OnMvoeComplete()
+    public void OnMoveComplete()
     {
         Global.EffectMgr.AddEffect(3132, null);
         Global.AudioMgr.PlayEOM(14, true,false);

@@ -190,7 +190,7 @@ public class RUserData
         // ArgumentOutOfRangeException.
         for (int i = 0; i < userPack._SceneLvList.Count; i++)
         {
-            _SceneLvList[i].GetFormData(userPack._SceneLvList[i]);
+            _SceneLvList[i].GetFromData(userPack._SceneLvList[i]);
         }
         for (int i = 0; i < userPack._EquipmentList.Count; i++)
         {

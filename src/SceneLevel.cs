@@ -89,7 +89,7 @@ public class SceneLevel
     }
 
     //Get Data From SERVER 
-    public void GetFormData(RspSceneLevelPack data)
+    public void GetFromData(RspSceneLevelPack data)
     {
         // Same rules as GetData: the setters track the bests, stage 11 is opened and the 48 check
         // overrides state.

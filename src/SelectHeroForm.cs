@@ -240,10 +240,10 @@ public class SelectHeroForm : MonoBehaviour {
             {
                 Label_Selected.color = Color.red;
             }
-            // Pops the counter to 1.5x over 0.2 s; OnSclaeFinished then shrinks it back to 1x over
+            // Pops the counter to 1.5x over 0.2 s; OnScaleFinished then shrinks it back to 1x over
             // 0.1 s.
             TweenScale tempTweenScale = TweenScale.Begin(Label_Selected.gameObject, 0.2f, Vector3.one * 1.5f);
-            EventDelegate.Add(tempTweenScale.onFinished, new EventDelegate(OnSclaeFinished));
+            EventDelegate.Add(tempTweenScale.onFinished, new EventDelegate(OnScaleFinished));
             Label_Selected.text = curUserData._InUseHeroIDList.Count + "/3";
         }
         UpdateSelectedHeroShow();
@@ -283,7 +283,7 @@ public class SelectHeroForm : MonoBehaviour {
         
     }
 
-    void OnSclaeFinished()
+    void OnScaleFinished()
     {
         TweenScale tempTweenScale = TweenScale.Begin(Label_Selected.gameObject, 0.1f, Vector3.one);
     }

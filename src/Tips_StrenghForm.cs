@@ -24,7 +24,7 @@ public class Tips_StrenghForm : MonoBehaviour
     private UILabel[] Labels_Introduction;
     private UILabel[] Labels_Cost;
     private UISprite[] Sprites_ItemPic;
-    private UISprite[] Sprite_MoenyPic;
+    private UISprite[] Sprite_MoneyPic;
 
     private ArrayList m_ItemList;
 
@@ -55,7 +55,7 @@ public class Tips_StrenghForm : MonoBehaviour
             Labels_name = new UILabel[grid_Trans.childCount];
             Labels_Introduction = new UILabel[grid_Trans.childCount];
             Labels_Cost = new UILabel[grid_Trans.childCount];
-            Sprite_MoenyPic = new UISprite[grid_Trans.childCount];
+            Sprite_MoneyPic = new UISprite[grid_Trans.childCount];
             Sprites_ItemPic = new UISprite[grid_Trans.childCount];
 
             for (int i = 0; i < grid_Trans.childCount; i++)
@@ -67,7 +67,7 @@ public class Tips_StrenghForm : MonoBehaviour
                     Labels_Introduction[i] = ItemChildren[i].FindChild("Label_Introduction").GetComponent<UILabel>();
                     Sprites_ItemPic[i] = ItemChildren[i].FindChild("item_pic").GetComponent<UISprite>();
                     Transform tempTrans = ItemChildren[i].FindChild("btn_strengh" + i);
-                    Sprite_MoenyPic[i] = tempTrans.FindChild("money_pic").GetComponent<UISprite>();
+                    Sprite_MoneyPic[i] = tempTrans.FindChild("money_pic").GetComponent<UISprite>();
                     Labels_Cost[i] = tempTrans.FindChild("Label_cost").GetComponent<UILabel>();
                 }
                 // Runs for every index, so every child slot must resolve to a Transform.
@@ -157,7 +157,7 @@ public class Tips_StrenghForm : MonoBehaviour
             Labels_Introduction[i].height = 28;
             Labels_Cost[i].text = EquipList[i]._CurCost.ToString();
 
-            Sprite_MoenyPic[i].spriteName = EquipList[i]._CurMoneyType == 0 ? "ui_gold" : "ui_diamond";
+            Sprite_MoneyPic[i].spriteName = EquipList[i]._CurMoneyType == 0 ? "ui_gold" : "ui_diamond";
 
             Sprites_ItemPic[i].atlas = Global.GUIMgr.ItemAtlas;
             //闪电战卡牌的节点名 和 装备界面的装备链表名是对应 
