@@ -123,11 +123,11 @@ public class AudioManager
             m_EOM.Play();
     }
 
-    public void AddEOM2Target(ushort eomId, GameObject bullet, bool isLoop = false)
+    public void AddEOM2Target(ushort eomId, GameObject target, bool isLoop = false)
     {
         if (eomId == 0) return;
         string resName = string.Format("eom{0:D3}", eomId);
-        m_EOM = Load(resName, bullet, true);
+        m_EOM = Load(resName, target, true);
         if (m_EOM == null) return;
         m_EOM.loop = isLoop;
         if (m_EOM.clip != null)
@@ -164,9 +164,9 @@ public class AudioManager
         return source;
     }
 
-    AudioSource LoadAudio(string bgmName, bool isReplace = false)
+    AudioSource LoadAudio(string audioName, bool isReplace = false)
     {
-        return Load(bgmName, Camera.main.gameObject, isReplace);
+        return Load(audioName, Camera.main.gameObject, isReplace);
     }
 
     public void CleanAllInCamera()

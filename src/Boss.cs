@@ -77,14 +77,14 @@ public class Boss : Monster
 
     private bool CheckEmitterAllClosed()
     {
-        bool isAllClosed = false;
+        bool isAnyEnabled = false;
         for (int i = 0; i < m_EmiterEnabled.Length; i++)
         {
             // This ORs together every enabled flag, so the method returns true only when no
             // emitter is enabled.
-            isAllClosed = isAllClosed || m_EmiterEnabled[i];
+            isAnyEnabled = isAnyEnabled || m_EmiterEnabled[i];
         }
-        return !isAllClosed;
+        return !isAnyEnabled;
     }
 
     protected override void BulletEmitterInit(RMonsterData data)

@@ -141,20 +141,20 @@ public class Bullet : SpriteObject
                 m_bgRender.color = ConstPreference.BULLET_COLORS[m_CurData._BgColorIndex-1];            //初始化背景颜色
                 m_bgRender.sortingLayerName = m_BelongLayer.ToString();
                 //背景根据子弹大小进行缩放
-                Rect budRect = new Rect();
+                Rect bulletRect = new Rect();
                 if (m_Render != null)
                 {
-                    budRect = m_Render.sprite.rect;
+                    bulletRect = m_Render.sprite.rect;
                 }
 
                 //计算缩放  
-                float bgSize = 0.02f * Mathf.Max(budRect.width, budRect.height);
+                float bgSize = 0.02f * Mathf.Max(bulletRect.width, bulletRect.height);
                 //根据图片宽高比缩放
                 float xscale = 1f;
                 float yscale = 1f;
 
-                float xyScale = budRect.width / budRect.height;
-                float yxScale = budRect.height / budRect.width;
+                float xyScale = bulletRect.width / bulletRect.height;
+                float yxScale = bulletRect.height / bulletRect.width;
                 xscale = (xyScale < 1f) ? (xyScale) : 1f;
                 yscale = (yxScale < 1f) ? (yxScale) : 1f;
 
@@ -231,7 +231,7 @@ public class Bullet : SpriteObject
                 rotateObj = m_innerTran.gameObject.AddComponent<RotateSelf>();
             }
             //动态改变效果
-            rotateObj.m_ScrollSpeed = rotateSpeeed;
+            rotateObj.m_RotateSpeed = rotateSpeeed;
         }
         else if (rotateObj != null)
         {

@@ -129,10 +129,10 @@ public class Character : SpriteObject
             dispatcher.TriggerExit += TriggerExit;
         }
 
-        MainPlayerController mainFather = m_DisplayObject.GetComponent<MainPlayerController>();
-        if (mainFather != null)
+        MainPlayerController playerController = m_DisplayObject.GetComponent<MainPlayerController>();
+        if (playerController != null)
         {
-            mainFather.MoveComplete += OnItweenComplete;
+            playerController.MoveComplete += OnItweenComplete;
         }
     }
 
@@ -334,13 +334,13 @@ public class Character : SpriteObject
 	{
 		if(m_DisplayObject == null) return;
 
-		float totalHeight = BelongLayer.Width;
+		float layerDepth = BelongLayer.Depth;
 		
 		//根据屏幕坐标计算位置
 		float tempPY = m_ScreenPos.y;
 		Vector3 tempPos = m_DisplayObject.transform.localPosition;
 		//反反深度比例计算Zindex
-		m_DisplayObject.transform.localPosition = new Vector3(tempPos.x, tempPos.y, totalHeight * tempPY / 960f);
+		m_DisplayObject.transform.localPosition = new Vector3(tempPos.x, tempPos.y, layerDepth * tempPY / ConstPreference.GAME_SCREEN_HEIGHT);
 	}
 
 	/// <summary>

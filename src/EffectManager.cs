@@ -181,8 +181,8 @@ public class EffectManager
                     audioID = 13;
                     Global.MainPlayerMgr.AddSpecialBulletEmitter(1004);
                     Global.GUIMgr.AddUseItemEffect2FightForm(effID);
-                    GameObject target = EffectManager.Instance.AddEffect2Target(3105, Global.MainPlayerMgr.CurMainPlayerObj, 1.0f, LayerType.EFFECT_LAYER);
-                    target.GetComponent<Effect>().NewColor = ConstPreference.UI_ICEBOOM_COLOR;
+                    GameObject boomEffect = EffectManager.Instance.AddEffect2Target(3105, Global.MainPlayerMgr.CurMainPlayerObj, 1.0f, LayerType.EFFECT_LAYER);
+                    boomEffect.GetComponent<Effect>().NewColor = ConstPreference.UI_ICEBOOM_COLOR;
                 }
                 break;
             case 3:
@@ -222,8 +222,8 @@ public class EffectManager
                     Global.MainPlayerMgr.AddSpecialBulletEmitter(1001);
                     Global.GUIMgr.AddUseItemEffect2FightForm(effID);
 
-                    GameObject target = EffectManager.Instance.AddEffect2Target(3105, Global.MainPlayerMgr.CurMainPlayerObj, 1.0f, LayerType.EFFECT_LAYER);
-                    target.GetComponent<Effect>().NewColor = ConstPreference.UI_ICEBOOM_COLOR;
+                    GameObject boomEffect = EffectManager.Instance.AddEffect2Target(3105, Global.MainPlayerMgr.CurMainPlayerObj, 1.0f, LayerType.EFFECT_LAYER);
+                    boomEffect.GetComponent<Effect>().NewColor = ConstPreference.UI_ICEBOOM_COLOR;
                 }
                 break;
             case 8:
@@ -234,8 +234,8 @@ public class EffectManager
                     Point temPoint = new Point(Global.MainPlayerMgr.MainPlayer.ScreenPos.x, Global.MainPlayerMgr.MainPlayer.ScreenPos.y + 400);
                     AddEffect(3008, temPoint);
                     Global.GUIMgr.AddUseItemEffect2FightForm(effID);
-                    GameObject target = EffectManager.Instance.AddEffect2Target(3105, Global.MainPlayerMgr.CurMainPlayerObj, 1.0f, LayerType.EFFECT_LAYER);
-                    target.GetComponent<Effect>().NewColor = ConstPreference.UI_THUNDERBOOM_COLOR;
+                    GameObject boomEffect = EffectManager.Instance.AddEffect2Target(3105, Global.MainPlayerMgr.CurMainPlayerObj, 1.0f, LayerType.EFFECT_LAYER);
+                    boomEffect.GetComponent<Effect>().NewColor = ConstPreference.UI_THUNDERBOOM_COLOR;
                     audioID = 13;
                 }
                 break;
@@ -244,8 +244,8 @@ public class EffectManager
                     audioID = 13;
                     Global.MainPlayerMgr.AddSpecialBulletEmitter(1002);
                     Global.GUIMgr.AddUseItemEffect2FightForm(effID);
-                    GameObject target = EffectManager.Instance.AddEffect2Target(3105, Global.MainPlayerMgr.CurMainPlayerObj, 1.0f, LayerType.EFFECT_LAYER);
-                    target.GetComponent<Effect>().NewColor = ConstPreference.UI_FIREBOOM_COLOR;
+                    GameObject boomEffect = EffectManager.Instance.AddEffect2Target(3105, Global.MainPlayerMgr.CurMainPlayerObj, 1.0f, LayerType.EFFECT_LAYER);
+                    boomEffect.GetComponent<Effect>().NewColor = ConstPreference.UI_FIREBOOM_COLOR;
                 }
                 break;
             case 10:

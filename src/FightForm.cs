@@ -517,10 +517,9 @@ public class FightForm : MonoBehaviour
         Effect effect = effectObj.GetComponent<Effect>();
         if(HeroID > 0)
         {
-            RHeroData heroData = Global.DataMgr.GetHeroDataByID(HeroID);
-            UILabel hpLabel = effectObj.GetComponentInChildren<UILabel>();
+            UILabel skillNameLabel = effectObj.GetComponentInChildren<UILabel>();
             // Skill names are indexed from 0 while hero IDs start at 1, so hero 1 uses entry 0.
-            hpLabel.text = ConstString.SKILL_NAME[HeroID- 1];
+            skillNameLabel.text = ConstString.SKILL_NAME[HeroID- 1];
             UISprite heroSprite = effectObj.transform.FindChild("heroPic").GetComponent<UISprite>();
             heroSprite.spriteName = string.Format("ui_select_head{0}", HeroID);
         }

@@ -18,7 +18,7 @@ public class FightResultForm : MonoBehaviour {
     Transform m_Tran;
     Transform go_right, go_panel, go_headPic;
 
-    int time = 0;
+    int effectCount = 0;
     int m_NumRollingState = 0;//数字滚动状态
     float curScore = 0, curGold = 0, curKilled = 0, curKilledBoss = 0;
     float rollingSpeed = 0;
@@ -58,12 +58,12 @@ public class FightResultForm : MonoBehaviour {
         // helper.
         int x = Global.RandomRange(-10, 10) * 20;
         int y = Global.RandomRange(5, 10) * 40;
-        Global.GUIMgr.AddEffect2UITop(3102, new Point(x, y));
+        Global.GUIMgr.AddEffect2UITop((int)GameEffectId.UIGameEnd, new Point(x, y));
         //#5~10 ,#-10~10
-        if (time++ > 3)
+        if (effectCount++ > 3)
         {
             CancelInvoke("OnStartEffect");
-            time = 0;
+            effectCount = 0;
         }
     }
 

@@ -706,13 +706,13 @@ public class GUIManager
         FightForm.UpdateBossName(id);
     }
 
-    public void UpdateFightFormSkillPercent(float hpPercent)
+    public void UpdateFightFormSkillPercent(float skillCDPercent)
     {
         if (FightForm == null)
         {
             return;
         }
-        FightForm.UpdateBtnSkillCDPercent(hpPercent);
+        FightForm.UpdateBtnSkillCDPercent(skillCDPercent);
     }
 
     public void AddMonsterHPBar2Target(Monster monster)

@@ -3,6 +3,6 @@
 /// </summary>
 public enum GameEffectId
 {
-    // Firework shown on the result screens, the same as FightResultForm's 3102.
+    // Firework shown on the result screens.
     UIGameEnd = 3102,
 }

@@ -23,7 +23,7 @@ public class GameOverForm : MonoBehaviour
     Transform go_right;
     Transform go_panel;
     Transform go_headPic;
-    int time = 0;
+    int effectCount = 0;
     //记录数值显示阶段
     int m_NumRollingState = 0;
 
@@ -74,10 +74,10 @@ public class GameOverForm : MonoBehaviour
         Global.GUIMgr.AddEffect2UITop((int)GameEffectId.UIGameEnd, new Point(randomX, randomY));
         // Post-increment: the check sees 0..4, so five effects spawn before the repeat is
         // cancelled and the counter reset for the next showing.
-        if (time++ > 3)
+        if (effectCount++ > 3)
         {
             CancelInvoke("OnStartEffect");
-            time = 0;
+            effectCount = 0;
         }
     }
 

@@ -37,12 +37,12 @@ public class Hero : Character
         m_Name = string.Format("P{0:D4}", id);
 
         //专属武器加成
-        Equipment tdata = Global.DataMgr.UserData.GetAllEquipAdditionalData(id);
+        Equipment allEquipData = Global.DataMgr.UserData.GetAllEquipAdditionalData(id);
 
-        m_MaxHP = CurLvData._AdditionHP + tdata._CurHpAddition;
+        m_MaxHP = CurLvData._AdditionHP + allEquipData._CurHpAddition;
         m_HP = m_MaxHP;
-        m_AtkAddition = 0.01f * (CurLvData._AdditionAtk + tdata._CurAtkAddition);
-        m_AtkSpeedAddition = 1 + 0.01f * (CurLvData._AdditionSpeed + tdata._CurSpeedAddition);
+        m_AtkAddition = 0.01f * (CurLvData._AdditionAtk + allEquipData._CurAtkAddition);
+        m_AtkSpeedAddition = 1 + 0.01f * (CurLvData._AdditionSpeed + allEquipData._CurSpeedAddition);
         //创建PlayerDisplayObject
         InitHeroObject();
     }

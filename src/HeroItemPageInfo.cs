@@ -93,8 +93,8 @@ public class HeroItemPageInfo : MonoBehaviour
 
 	public void UpdateSelectHero () 
 	{
-		m_selectedIndex = Global.DataMgr.UserData.IsHeroInUse(m_CurHeroId);
-		// IsHeroInUse returns the selection slot, or a negative value when the hero is not in use.
+		m_selectedIndex = Global.DataMgr.UserData.GetHeroInUseIdx(m_CurHeroId);
+		// GetHeroInUseIdx returns the selection slot, or a negative value when the hero is not in use.
 		// The slot also picks the badge sprite.
 		UpdateSelectedTag (m_selectedIndex>-1 ? true : false);
 	}

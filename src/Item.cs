@@ -80,10 +80,10 @@ public class Item : Character
 
     private void SelfRotation()
     {
-        float angle2 = 180 * UnityEngine.Random.Range(-5, 5);
+        float angle = 180 * UnityEngine.Random.Range(-5, 5);
         // Needs a second child on the prefab, and only that child spins, not the root.
-        var tt = m_DisplayObject.transform.GetChild(1).gameObject;
-        iTween.RotateAdd(tt, iTween.Hash("z", angle2, "speed", 100f, "islocal", true));
+        var spinObj = m_DisplayObject.transform.GetChild(1).gameObject;
+        iTween.RotateAdd(spinObj, iTween.Hash("z", angle, "speed", 100f, "islocal", true));
     }
 
     public void FollowMainPlayer()

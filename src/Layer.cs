@@ -8,7 +8,7 @@ public class Layer
 {
     public ArrayList ObjectList = new ArrayList();   //层内对象
     private GameObject m_DisplayObject;
-    private float m_Width;                            //层的深度
+    private float m_Depth;                            //层的深度
 
     /// <summary>
     /// index is the layer's number (its LayerType), z its distance from the camera and depth
@@ -16,7 +16,7 @@ public class Layer
     /// </summary>
     public Layer(int index, float z, float depth)
     {
-        m_Width = depth;
+        m_Depth = depth;
         m_DisplayObject = new GameObject(((LayerType)index).ToString());
         m_DisplayObject.transform.localPosition = new Vector3(0f, 0f, z);
     }
@@ -26,9 +26,9 @@ public class Layer
         get { return m_DisplayObject; }
     }
 
-    public float Width
+    public float Depth
     {
-        get { return m_Width; }
+        get { return m_Depth; }
     }
 
     /// <summary>

@@ -89,12 +89,12 @@ public class MainPlayerManager
         m_MainPlayer = new Character(0, "Role/");
         m_CurRoleIndex = 0;
         RUserData userData = Global.DataMgr.UserData;
-        Hero testHero = null;
+        Hero hero = null;
         for (int i = 0; i < 3; i++)
         {
             ushort id = userData._InUseHeroIDList[i];
-            testHero = new Hero(id, userData.GetHeroLevel(id));
-            AddHero(ref testHero);
+            hero = new Hero(id, userData.GetHeroLevel(id));
+            AddHero(ref hero);
         }
         UpdateHeroVisiable(-1);
         Global.LayerMgr.GetLayer(LayerType.CHARACTER_LAYER).Add<Character>(ref m_MainPlayer);

@@ -541,10 +541,10 @@ public class Monster : Character
                      Global.EffectMgr.AddEffect2Target(ConstPreference.MONSTER_BUF_IDS[1],
                       m_DisplayObject, m_BurnTime);
                  {
-                     float i = m_Type == SpriteType.Boss ? 2.0f : 1.0f;
+                     float sizeFactor = m_Type == SpriteType.Boss ? 2.0f : 1.0f;
                      // This assumes the effect object carries a ParticleSystem; boss flames start
                      // at double size.
-                     m_CurBufObj.GetComponent<ParticleSystem>().startSize *= i;
+                     m_CurBufObj.GetComponent<ParticleSystem>().startSize *= sizeFactor;
                  }
 
                  m_CharacterState = MonsterState.Burning;
@@ -698,9 +698,9 @@ public class Monster : Character
         float factor = m_Type == SpriteType.Boss ? bossFactor : normalFactor;
         // With factor 0.3, max HP 1000 and atk 20 the cut is floor(300 + 20) = 320; a factor of 0
         // gives atk alone.
-        int p = factor > 0 ? Mathf.FloorToInt(factor * m_MaxHP + normalAtk) : normalAtk;
+        int cut = factor > 0 ? Mathf.FloorToInt(factor * m_MaxHP + normalAtk) : normalAtk;
 
-        HP -= p;
+        HP -= cut;
     }
 
     //修正特效大小;
@@ -708,12 +708,12 @@ public class Monster : Character
     {
         // Boss buff effects are scaled to 1.5 times; FitEffectSize runs after the burn case's
         // particle doubling.
-        float p = m_Type == SpriteType.Boss ? 1.5f : 1.0f;
+        float scale = m_Type == SpriteType.Boss ? 1.5f : 1.0f;
 
         
         if (m_CurBufObj != null)
         {
-            m_CurBufObj.transform.localScale = Vector3.one * p;
+            m_CurBufObj.transform.localScale = Vector3.one * scale;
         }
         
     }
@@ -975,10 +975,10 @@ public class Monster : Character
 
 
                 //伤害恒值;
-                float tp = m_Type == SpriteType.Boss ? 0.07f : 0.25f;
+                float hpRatePerSecond = m_Type == SpriteType.Boss ? 0.07f : 0.25f;
                 // Damage over time is a fraction of max HP per second scaled by frame time; floor
                 // can make it 0 on short frames when max HP is small.
-                HP -= Mathf.FloorToInt(m_MaxHP * tp * Time.deltaTime);
+                HP -= Mathf.FloorToInt(m_MaxHP * hpRatePerSecond * Time.deltaTime);
 
                 m_TimeNow = Time.realtimeSinceStartup;
 
@@ -994,9 +994,9 @@ public class Monster : Character
                 m_IsMoveEnable = false;
                 EmitterSwitch(false);
 
-                tp = m_Type == SpriteType.Boss ? 0.1f : 1.0f;
+                hpRatePerSecond = m_Type == SpriteType.Boss ? 0.1f : 1.0f;
                 // Shock takes 100% of max HP per second from normal monsters and 10% from bosses.
-                HP -= Mathf.FloorToInt(m_MaxHP * tp * Time.deltaTime);
+                HP -= Mathf.FloorToInt(m_MaxHP * hpRatePerSecond * Time.deltaTime);
 
                 m_TimeNow = Time.realtimeSinceStartup;
 

@@ -207,8 +207,8 @@ public class MonsterEmitter : MonoBehaviour
             // This assumes the warning effect still exists; follow is cancelled at 1 second,
             // before the effect is destroyed at 2.
             Vector3 playerPos = Global.MainPlayerMgr.CurMainPlayerObj.transform.position;
-            Vector3 warnObj = m_WarnningEffectObj.transform.position;
-            m_WarnningEffectObj.transform.position = new Vector3(playerPos.x, warnObj.y, warnObj.z);
+            Vector3 warnPos = m_WarnningEffectObj.transform.position;
+            m_WarnningEffectObj.transform.position = new Vector3(playerPos.x, warnPos.y, warnPos.z);
         
             m_Position = new Vector2(playerPos.x, m_Trans.position.y);
 

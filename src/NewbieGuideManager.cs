@@ -12,7 +12,7 @@ public class NewbieGuideManager
     /// expected to be used from the Unity main thread only.
     /// </summary>
     private static NewbieGuideManager m_Instance;
-    private UISprite m_LightPos;
+    private UISprite m_LightSprite;
     private GameObject m_MaskObj;
     private Tips_MaskGuide m_TipsGuideForm;
     protected List<RGuideData> guideList;
@@ -133,9 +133,9 @@ public class NewbieGuideManager
         }
         // The target is hidden while it is reparented; ChangeTargetLayer turns it back on.
         target.gameObject.SetActive(false);
-        m_LightPos = m_MaskObj.transform.FindChild("light").GetComponent<UISprite>();
-        m_LightPos.width = sizeX == 0 ? m_LightPos.width : sizeX;
-        m_LightPos.height = sizeY == 0 ? m_LightPos.height : sizeY;
+        m_LightSprite = m_MaskObj.transform.FindChild("light").GetComponent<UISprite>();
+        m_LightSprite.width = sizeX == 0 ? m_LightSprite.width : sizeX;
+        m_LightSprite.height = sizeY == 0 ? m_LightSprite.height : sizeY;
 
         // The mask takes the target's old parent and the target becomes the mask's child.
         // RemoveMaskBg depends on this to undo it with parent.parent.
@@ -143,7 +143,7 @@ public class NewbieGuideManager
         target.parent = m_MaskObj.transform;
         // Target and light now share the mask as parent, so copying localPosition puts the light
         // over the target.
-        m_LightPos.transform.localPosition = target.localPosition;
+        m_LightSprite.transform.localPosition = target.localPosition;
 
         ChangeTargetLayer(target);
     }

@@ -877,7 +877,7 @@ public class RUserData
         return 0;
     }
 
-    public int IsHeroInUse(ushort pHeroID)
+    public int GetHeroInUseIdx(ushort pHeroID)
     {
         if (_InUseHeroIDList.Contains(pHeroID))
         {
@@ -1485,7 +1485,7 @@ public class RUserData
         {
             // In the reply, a fightType of 1 means a score run, matching the request's non-zero
             // type.
-            bool fightType = byte.Parse(result["fightType"]) == 1 ? true : false;
+            bool isScoreFight = byte.Parse(result["fightType"]) == 1 ? true : false;
             bool fightResult = byte.Parse(result["fightResult"]) == 1 ? true : false;
 
             //增加所获得的金币
@@ -1493,7 +1493,7 @@ public class RUserData
 
             // Stage results are stored on the stage that was just played, before the current stage
             // changes below.
-            if (!fightType)
+            if (!isScoreFight)
             {
                 //保存当前关卡的成绩
                 CurSceneLevel._CurFightGold = _CurFightGold;

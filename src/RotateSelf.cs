@@ -1,14 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Spins its object about the z axis, m_ScrollSpeed degrees a second.
+/// Spins its object about the z axis, m_RotateSpeed degrees a second.
 /// </summary>
 public class RotateSelf : MonoBehaviour
 {
-    public float m_ScrollSpeed = 0f;
+    public float m_RotateSpeed = 0f;
 
     void Update()
     {
-        transform.Rotate(new Vector3(0f, 0f, m_ScrollSpeed * Time.deltaTime));
+        transform.Rotate(new Vector3(0f, 0f, m_RotateSpeed * Time.deltaTime));
     }
 }

@@ -20,13 +20,13 @@ public class SceneLevel
 
     }
 
-    public SceneLevel(int i,int j)
+    public SceneLevel(int outLevel,int innerLevel)
     {
-        _OutLevel = i;
-        _InnerLevel = j;
+        _OutLevel = outLevel;
+        _InnerLevel = innerLevel;
         // _ID packs both indices in base ten, so 3-2 gives 32; an _InnerLevel of 10 or more would
         // collide with the next stage.
-        _ID = i * 10 + j;                   
+        _ID = outLevel * 10 + innerLevel;                   
     }
 
     public int CurScore

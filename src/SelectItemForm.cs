@@ -245,8 +245,8 @@ public class SelectItemForm : MonoBehaviour {
             Label_State.gameObject.SetActive(true);
         }
 
-        int boomNum = 0;
-        int addNum = 0;
+        int collectSeconds = 0;
+        int maxCollectSeconds = 0;
         string resultStr = string.Empty;
         for (int i = 0; i < list.Count; i++)
         {
@@ -257,46 +257,46 @@ public class SelectItemForm : MonoBehaviour {
             {
                 if (list[i] == 2013)
                 {
-                    boomNum = 50;
+                    collectSeconds = 50;
                 }
                 else if (list[i] == 2100)
                 {
-                    boomNum = 20;
+                    collectSeconds = 20;
                 }
                 else if (list[i] == 2101)
                 {
-                    boomNum = 40;
+                    collectSeconds = 40;
                 }
                 else if (list[i] == 2102)
                 {
-                    boomNum = 50;
+                    collectSeconds = 50;
                 }
                 else if (list[i] == 2103)
                 {
-                    boomNum = 60;
+                    collectSeconds = 60;
                 }
                 else if (list[i] == 2104)
                 {
-                    boomNum = 100;
+                    collectSeconds = 100;
                 }
                 else if (list[i] == 2105)
                 {
-                    boomNum = 150;
+                    collectSeconds = 150;
                 }
                 else if (list[i] == 2106)
                 {
-                    boomNum = 200;
+                    collectSeconds = 200;
                 }
-                if (addNum < boomNum)
+                if (maxCollectSeconds < collectSeconds)
                 {
-                    addNum = boomNum;
+                    maxCollectSeconds = collectSeconds;
                 }
             }
         }
 
-        if (addNum > 0)
+        if (maxCollectSeconds > 0)
         {
-            resultStr += string.Format(ConstString.TIPS_ITEM_EFFECT[0], addNum);
+            resultStr += string.Format(ConstString.TIPS_ITEM_EFFECT[0], maxCollectSeconds);
         }
         else
         {

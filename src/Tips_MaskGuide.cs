@@ -41,12 +41,12 @@ public class Tips_MaskGuide : MonoBehaviour {
 
 	public void UpdateGuideDialog(int id)
 	{
-		// The table value is used as the Y position despite the name, and id also indexes
+		// The table gives the dialog's Y position, and id also indexes
 		// NEWBIE_GUIDE_CONTENTS, so both tables must cover the id.
-		int posX = ConstPreference.GUIDE_DIALOG_POSY[id];
+		int posY = ConstPreference.GUIDE_DIALOG_POSY[id];
 
 		// The dialog starts off-screen at x = -800 and the in-effect then slides it 800 in.
-		go_Dialog.transform.localPosition = new Vector3(-800 ,posX, 0f);
+		go_Dialog.transform.localPosition = new Vector3(-800 ,posY, 0f);
 		go_Dialog.gameObject.SetActive(true);
 
 		Global.GUIMgr.DepartStringPerLine(Label_intro , ConstString.NEWBIE_GUIDE_CONTENTS[id] , 14);
