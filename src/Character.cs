@@ -258,8 +258,7 @@ public class Character : SpriteObject
     public GameObject AddSpecialBulletEmitter(ushort BEID, SpriteType sourceType = SpriteType.PlayerBullet)
     {
         Emitter emitter = null;
-        string emitterGroupoObjName = string.Format("sgroup_{0}", BEID);
-        GameObject emitterGroupObj = new GameObject(emitterGroupoObjName);
+        GameObject emitterGroupObj = new GameObject(string.Format("sgroup_{0}", BEID));
         if (BEID != 0)
         {
             //根据发射器id获取

@@ -173,8 +173,7 @@ public class LayerManager
     /// </summary>
     public Layer GetLayer(LayerType tLayerType)
     {
-        int _iLayer = (int)tLayerType;
-        return GetLayer(_iLayer);
+        return GetLayer((int)tLayerType);
     }
 
     public bool HasBossInScene()

@@ -349,8 +349,7 @@ public class Main : MonoBehaviour
             float nRealRatio = Screen.width * 1.0f / Screen.height;
             if (nRefRatio > nRealRatio)
             {
-                int nNewHeight = Mathf.FloorToInt(X / nRealRatio);
-                ScreenY = nNewHeight;
+                ScreenY = Mathf.FloorToInt(X / nRealRatio);
             }
             else
             {

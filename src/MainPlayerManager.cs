@@ -316,8 +316,7 @@ public class MainPlayerManager
         {
             if (m_HeroList == null || m_CurRoleIndex < 0 || m_CurRoleIndex >= m_HeroList.Count)
                 return null;
-            Hero curRole = m_HeroList[m_CurRoleIndex];
-            return curRole;
+            return m_HeroList[m_CurRoleIndex];
         }
     }
 

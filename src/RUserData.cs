@@ -994,9 +994,7 @@ public class RUserData
             return null;
         }
 
-        RLvUpData lvData = Global.DataMgr.GetHeroLvUpData(heroID, GetHeroLevel(heroID));
-
-        return lvData;
+        return Global.DataMgr.GetHeroLvUpData(heroID, GetHeroLevel(heroID));
     }
     #endregion
 

@@ -285,7 +285,7 @@ public class SelectHeroForm : MonoBehaviour {
 
     void OnScaleFinished()
     {
-        TweenScale tempTweenScale = TweenScale.Begin(Label_Selected.gameObject, 0.1f, Vector3.one);
+        TweenScale.Begin(Label_Selected.gameObject, 0.1f, Vector3.one);
     }
 
     public void OnGoldAddClick()

@@ -211,8 +211,7 @@ public class Tips_ShopForm : MonoBehaviour
         if (ThisToggle.value)
         {
             // The toggle's name must end in its page digit (0–2).
-            int tempIndex = int.Parse(ThisToggle.name.Substring(ThisToggle.name.Length - 1));
-            UpdatePagesShow(tempIndex);
+            UpdatePagesShow(int.Parse(ThisToggle.name.Substring(ThisToggle.name.Length - 1)));
         }
     }
 
