@@ -170,19 +170,19 @@ public class Boss : Monster
         //处理击杀时间得分
         if (m_BossKilledTime <= m_CurKillData.SS)
         {
-            m_BossKillLevel = 3;
+            m_BossKillLevel = (int)MonsterLvEnum.BossLv_SS;
         }
         else if (m_BossKilledTime <= m_CurKillData.S)
         {
-            m_BossKillLevel = 2;
+            m_BossKillLevel = (int)MonsterLvEnum.BossLv_S;
         }
         else if (m_BossKilledTime <= m_CurKillData.A)
         {
-            m_BossKillLevel = 1;
+            m_BossKillLevel = (int)MonsterLvEnum.BossLv_A;
         }
         else if (m_BossKilledTime <= m_CurKillData.B)
         {
-            m_BossKillLevel = 0;
+            m_BossKillLevel = (int)MonsterLvEnum.BossLv_B;
         }
         //得分特效
         Global.GUIMgr.AddBossKillEffect(m_ScreenPos, m_BossKillLevel);

@@ -12,7 +12,7 @@ public class RUserData
     private int _BoomNum = 9;
     private int _UsedBoomNum = 0;
 
-    private int _CurMaxSceneLevelID = 11;
+    private int _CurMaxSceneLevelID = ConstPreference.INIT_MAX_SCENELV;
     private int _CurSceneLevelID = 0;
     private int _CurNewbieGuideID = -1;
     private int _CurOutSceneLevel = 1;
@@ -437,7 +437,7 @@ public class RUserData
             if (_CurSceneLevelID > _CurMaxSceneLevelID)
             {
                 _CurMaxSceneLevelID = _CurSceneLevelID;
-                UpdateSceneLevelStateById(_CurMaxSceneLevelID, 1);
+                UpdateSceneLevelStateById(_CurMaxSceneLevelID, RSceneLevelData.STATE.Open);
             }
         }
     }
@@ -1057,7 +1057,7 @@ public class RUserData
     public void Recv_OnLvUp(ActionResult result)
     {
         int status = int.Parse(result["resultStatus"]);
-        if (status != 0)
+        if (status != (int)ErrorCodeType.OK)
         {
             if (status == ConstPreference.ActionData_ErrorCode)
             {
@@ -1200,7 +1200,7 @@ public class RUserData
     public void Recv_OnEquipLvUp(ActionResult result)
     {
         int status = int.Parse(result["resultStatus"]);
-        if (status != 0)
+        if (status != (int)ErrorCodeType.OK)
         {
             if (status == ConstPreference.ActionData_ErrorCode)
             {
@@ -1467,7 +1467,7 @@ public class RUserData
     public void Recv_NextSceneLevel(ActionResult result)
     {
         int status = int.Parse(result["resultStatus"]);
-        if (status != 0)
+        if (status != (int)ErrorCodeType.OK)
         {
             if (status == ConstPreference.ActionData_ErrorCode)
             {
@@ -1539,7 +1539,7 @@ public class RUserData
                     //将下一关设置为进行状态
                     if (CurSceneLevel._State != 2)
                     {
-                        CurSceneLevel._State = 1;
+                        CurSceneLevel._State = RSceneLevelData.STATE.Open;
                     }
                 }
                 else
@@ -1583,11 +1583,11 @@ public class RUserData
             }
             else if (curMaxSceneId == _SceneLvList[i]._ID)
             {
-                _SceneLvList[i]._State = 1;
+                _SceneLvList[i]._State = RSceneLevelData.STATE.Open;
             }
             else
             {
-                _SceneLvList[i]._State = 0;
+                _SceneLvList[i]._State = RSceneLevelData.STATE.Lock;
             }
         }
     }
@@ -1624,7 +1624,7 @@ public class RUserData
     public void Recv_GetRankList(ActionResult result)
     {
         int status = int.Parse(result["resultStatus"]);
-        if (status != 0)
+        if (status != (int)ErrorCodeType.OK)
         {
             if (status == ConstPreference.ActionData_ErrorCode)
             {
@@ -1660,7 +1660,7 @@ public class RUserData
     public void Recv_GetNoticeList(ActionResult result)
     {
         int status = int.Parse(result["resultStatus"]);
-        if (status != 0)
+        if (status != (int)ErrorCodeType.OK)
         {
             if (status == ConstPreference.ActionData_ErrorCode)
             {

@@ -71,8 +71,8 @@ public class SceneLevel
         CurScore = PlayerPrefs.GetInt(string.Format("SceneLv{0}-{1}.CurScore", _OutLevel, _InnerLevel));
         LevelAssess = PlayerPrefs.GetInt(string.Format("SceneLv{0}-{1}.LevelAssess", _OutLevel, _InnerLevel));
         // Stage 1-1 is always at least open, even when nothing is stored.
-        if (_ID == 11 && _State < 1)
-            _State = 1;
+        if (_ID == 11 && _State < RSceneLevelData.STATE.Open)
+            _State = RSceneLevelData.STATE.Open;
 
         // When INIT_MAX_SCENELV is 48, every stage is marked passed whatever was loaded.
         if (ConstPreference.INIT_MAX_SCENELV == 48)
@@ -98,8 +98,8 @@ public class SceneLevel
         _State = data._State;
         CurScore = data._CurScore;
         LevelAssess = data._LevelAssess;
-        if (_ID == 11 && _State < 1)
-            _State = 1;
+        if (_ID == 11 && _State < RSceneLevelData.STATE.Open)
+            _State = RSceneLevelData.STATE.Open;
 
         if (ConstPreference.INIT_MAX_SCENELV == 48)
             _State = 2;

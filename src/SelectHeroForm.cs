@@ -294,7 +294,7 @@ public class SelectHeroForm : MonoBehaviour {
     }
     public void OnDiamondAddClick()
     {
-        Global.GUIMgr.OpenShop(1);
+        Global.GUIMgr.OpenShop((int)ShopType.ShopStone);
     }
 	
     /// <summary>

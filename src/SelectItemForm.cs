@@ -369,7 +369,7 @@ public class SelectItemForm : MonoBehaviour {
     }
     public void OnDiamondAddClick()
     {
-        Global.GUIMgr.OpenShop(1);
+        Global.GUIMgr.OpenShop((int)ShopType.ShopStone);
     }
 	
     public void OnBtnBackClick()

@@ -219,7 +219,7 @@ public class SelectSceneLvForm : MonoBehaviour
 
     public void OnDiamondAddClick()
     {
-        Global.GUIMgr.OpenShop(1);
+        Global.GUIMgr.OpenShop((int)ShopType.ShopStone);
     }
 
     public void OnBtnCloseClick()

@@ -179,7 +179,7 @@ public class Tips_ShopForm : MonoBehaviour
     }
     public void OnDiamondAddClick()
     {
-        UpdatePagesShow(1);
+        UpdatePagesShow((int)ShopType.ShopStone);
         Debug.Log(UIButton.current.name + ":Click");
     }
 
