@@ -46,8 +46,7 @@ public class EffectManager
 
     public void CleanEffectLayer ()
     {
-        // Destroys every Effect under the effect layer, including inactive ones only if the layer
-        // includes them; Destroy takes effect at frame end.
+        // Destroys every active Effect under the effect layer; Destroy takes effect at frame end.
         Effect[] effs = Global.LayerMgr.GetLayer (LayerType.EFFECT_LAYER).DisplayObject.transform.GetComponentsInChildren<Effect> ();
         foreach (Effect e in effs) {
             GameObject.Destroy (e.gameObject);
@@ -165,7 +164,7 @@ public class EffectManager
 
     public void AddItemEffect(ushort effID, int EffNum)
     {
-        // An effect id with no case, or cases 14 and 15, still plays audio id 0.
+        // An effect id with no case, or cases 14 and 15, leaves audio id 0, which plays nothing.
         ushort audioID = 0;
 
         switch (effID)

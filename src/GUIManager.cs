@@ -192,8 +192,8 @@ public class GUIManager
         //创建UI
         for (int i = (FormNameList.Length - 1); i >= 0; i--)
         {
-            // Tips forms never hide other forms here, so every pop-up in the list is created and
-            // shown on top.
+            // Every form is created here. The non-Tips forms open last and each hides the rest,
+            // so only MainForm, opened last of all, stays shown.
             this.OpenPanelView(FormNameList[i]);
         }
         // m_loadingPercent is never assigned in this class, so this returns 0 unless something

@@ -36,8 +36,8 @@ public class Item : Character
 
         m_IsLive = true;
 
-        // Display setup runs as a coroutine, so m_DisplayObject is still null right after the
-        // constructor returns.
+        // Display setup runs as a coroutine: the display object is spawned at once, and its tag,
+        // collision events and follow are set a frame later.
         Main.Instance.StartCoroutine(InitItem());
     }
 

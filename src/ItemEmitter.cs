@@ -77,8 +77,6 @@ public class ItemEmitter : MonoBehaviour
                     {
                         Item tempItem = new Item(data._itemsID[i]);
 
-                        // This waits one frame so InitItem can spawn the display object before the
-                        // position is set.
                         yield return 1;
 
                         tempItem.ScreenPos = target;

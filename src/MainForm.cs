@@ -117,7 +117,7 @@ public class MainForm : MonoBehaviour
     {
 
         Global.GuideMgr.OpenGuide(GuideState.OpenNormalMode, btn_start_normal.transform);
-        // Challenge mode unlocks once the highest cleared scene id is over 14. The same test
+        // Challenge mode unlocks once the furthest open scene id is over 14. The same test
         // drives the guide and the button state below.
         if (Global.DataMgr.UserData.CurMaxSceneLevelID > 14)
         {

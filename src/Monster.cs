@@ -151,7 +151,7 @@ public class Monster : Character
         SetAreaSide(new Point((int)mData._MonsterLTPosX, (int)mData._MonsterLTPosY), new Point((int)mData._MonsterRDPosX, (int)mData._MonsterRDPosY));
 
         m_CurKillData = new MonsterKillData();
-        // Grade rates are stored as percentages; _SS 25 becomes 0.25.
+        // Kill time grades are stored in hundredths of a second; _SS 1000 becomes 10 s.
         m_CurKillData.SS = mData._SS * 0.01f;
         m_CurKillData.S = mData._S * 0.01f;
         m_CurKillData.A = mData._A * 0.01f;

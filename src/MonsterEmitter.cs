@@ -164,8 +164,7 @@ public class MonsterEmitter : MonoBehaviour
             
             monster.SetLocalPoint(new Point(m_Position));
 
-            // A zero target point means no entry move, so OnItweenComplete never fires and the
-            // monster's emitters stay off.
+            // A zero target point means no entry move.
             if (m_TargetPoint != Vector2.zero)
             {
                 monster.MoveTo(new Point(m_TargetPoint), m_IntoSpeed);

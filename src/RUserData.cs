@@ -28,11 +28,11 @@ public class RUserData
 
     public ArrayList _MailList;
 
+    public List<ushort> _OwnItemIDList;
     /// <summary>
     /// _OwnHeroIDList and _OwnHeroLvList are parallel lists. The level of hero _OwnHeroIDList[i] is
     /// _OwnHeroLvList[i], so every add or remove must touch both at the same index.
     /// </summary>
-    public List<ushort> _OwnItemIDList;
     public List<ushort> _OwnHeroIDList;
     public List<ushort> _OwnHeroLvList;
     /// <summary>
@@ -205,7 +205,7 @@ public class RUserData
     }
 
     /// <summary>
-    /// Writes every field to PlayerPrefs and calls PlayerPrefs.Save once at the end. Any new
+    /// Writes the saved fields to PlayerPrefs and calls PlayerPrefs.Save once at the end. Any new
     /// persisted field needs a matching read in GetData under the same key.
     /// </summary>
     public void SaveData()

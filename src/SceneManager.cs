@@ -56,7 +56,6 @@ public class SceneManager
             BGScene = new Scene(1, 15f);
             BGSky = new Sky(1, 0.1f);
         }
-        // Scene and sky are passed by ref to Add, which may replace the stored references.
         Global.LayerMgr.GetLayer(LayerType.FARER_SCENE_LAYER).Add<Scene>(ref BGScene);
         Global.LayerMgr.GetLayer(LayerType.MIDDLE_SCENE_LAYER).Add<Sky>(ref BGSky);
 

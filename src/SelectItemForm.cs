@@ -222,7 +222,7 @@ public class SelectItemForm : MonoBehaviour {
 
 
     /// <summary>
-    /// Hidden when nothing is owned or when item 2001 is the only one owned. Of the bonus items
+    /// Hidden when the owned list is null or holds only item 2001. Of the bonus items
     /// listed, only the largest value counts, e.g. owning 2100 (20) and 2104 (100) gives 100.
     /// </summary>
     public void UpdateCurGetState()

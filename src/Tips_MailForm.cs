@@ -91,7 +91,7 @@ public class Tips_MailForm : MonoBehaviour
     /// <summary>
     /// index is one-based here, since the caller passes the button digit plus one. Clicking the
     /// open item again restores the default layout with rows 80 apart starting at y = 70.
-    /// Otherwise, rows from the clicked one down shift 160 lower to make room for its body.
+    /// Otherwise, the rows below the clicked one shift 160 lower to make room for its body.
     /// </summary>
     private void UpdateItemPosition(int index)
     {
