@@ -372,6 +372,8 @@ public class CharacterManager
         userData.CurScore = 0;
         userData.CurFightGold = 0;
         userData.KilledNum = 0;
+        userData.GoldAddition = 1f;
+        userData.ScoreAddition = 1f;
         userData.KilledBossNum = 0;
         if (userData.KillLevelNums != null)
         {

@@ -41,6 +41,8 @@ public class FightTests : GameTests
         {
             RSceneLevelData data = Global.DataMgr.GetSceneLevelDataByID(stage);
             int gold = User.Gold;
+            // A picked-up 炮倍 raises this fight's gold.
+            Global.EffectMgr.AddItemEffectByID(1015);
             // The scene, its sky and four clouds scroll; the current hero shoots with its emitter
             // group and moves with the keys up to the border.
             Assert.IsType<Scene>(Global.LayerMgr.GetLayer(LayerType.FARER_SCENE_LAYER).ObjectList[0]);
@@ -111,6 +113,12 @@ public class FightTests : GameTests
             Assert.Equal(0, User.CurScore);
             Assert.Equal(0, User.KilledNum);
             Assert.Equal(0, Global.CharacterMgr.CurSceneMaxMonsterNum);
+
+            // The bonus ends with its fight: the next fight's gold is paid as picked up.
+            StartFight();
+            FlyIn();
+            Global.EffectMgr.AddItemEffectByID(1003);
+            Assert.Equal(User.CurFightGold, User.FinalGold);
         }
         finally
         {
